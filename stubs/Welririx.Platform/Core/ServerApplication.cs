@@ -36,6 +36,18 @@ namespace Welririx.Core
 			return component;
 		}
 
+		/// <summary>The moniker of a component ("Welririx.Inventory.StockArea").</summary>
+		public static string MonikerOf(object component)
+		{
+			Components.RegisterAll();
+			foreach (KeyValuePair<string, Type> entry in components)
+			{
+				if (entry.Value == component.GetType())
+					return entry.Key;
+			}
+			return null;
+		}
+
 		public static T NewComponent<T>(User user) where T : class
 		{
 			Components.RegisterAll();
