@@ -14,7 +14,7 @@
 		<w:EditBox id="ebUnitOfMeasure" runat="server" Bind="StockLocation.UnitOfMeasure.Code" Label="Unit of Measure"/>
 	</w:GroupBox>
 	<w:GroupBox id="gbPart" runat="server" GroupBoxTitle="Part">
-		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number" Method="OnPartChanged"/>
+		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number"/>
 		<w:Button id="button2" runat="server" Text="Find Part" Method="OpenPartPopup"/>
 		<w:EditBox id="ebPartDescription" runat="server" Bind="StockInformation.Part.Description" Label="Part Description"/>
 		<w:CheckBox id="cbPrimaryLocation" runat="server" Bind="StockInformation.PrimaryLocation" Label="Primary Location"/>

@@ -5,7 +5,7 @@
 	</w:NavigationBar>
 	<w:NavigationBar id="nbBtnAction" runat="server"/>
 	<w:GroupBox id="gbPart" runat="server" GroupBoxTitle="Part">
-		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number" Required="true" Method="OnPartChanged"/>
+		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number" Required="true"/>
 		<w:Button id="button2" runat="server" Text="Find Part" Method="OpenPartPopup"/>
 		<w:EditBox id="ebPartDescription" runat="server" Bind="StockInformation.Part.Description" Label="Part Description"/>
 		<w:CheckBox id="cbPrimaryLocation" runat="server" Bind="StockInformation.PrimaryLocation" Label="Primary Location"/>

@@ -7,7 +7,7 @@
 <w:EditBox id="EBDescription" runat="server" Bind="StockArea.Description" Label="Description"/>
 <w:AssetControl id="AssetControl1" runat="server" Bind="StockArea.AssetType.AssetType"/>
 <w:SearchGridLayout id="SearchGridLayout1" runat="server">
-	<w:Grid id="gdStockAreaLookup" runat="server" KeyColumn="gcStockAreaKey">
+	<w:Grid id="gdStockAreaLookup" runat="server" Bind="StockArea" KeyColumn="gcStockAreaKey">
 		<w:GridColumn id="gcStockArea" runat="server" Bind="StockArea" Header="Stock Area"/>
 		<w:GridColumn id="gcDescription" runat="server" Bind="Description" Header="Description"/>
 		<w:GridColumn id="gcAssetType" runat="server" Bind="AssetType.AssetType" Header="Asset Type"/>
