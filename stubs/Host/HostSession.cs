@@ -58,6 +58,12 @@ namespace Welririx.Host
 			return errors.ToString();
 		}
 
+		/// <summary>Closes every window and the user's connection.</summary>
+		public void Reset()
+		{
+			AppletRuntime.Reset();
+		}
+
 		/// <summary>Runs one command and returns what happened.</summary>
 		public string Execute(string line)
 		{

@@ -67,6 +67,13 @@ namespace Welririx.Core.Data
 			}
 		}
 
+		public void Close()
+		{
+			if (connection != null) connection.Dispose();
+			connection = null;
+			Transaction = null;
+		}
+
 		public Result BeginTransaction()
 		{
 			return Try(() => { if (Transaction == null) Transaction = Connection.BeginTransaction(); });

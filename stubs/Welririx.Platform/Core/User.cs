@@ -1,6 +1,7 @@
 // Stand-in of the Welririx platform: the signed-in user, whose employee and access rights are settings.
 using System;
 using System.Collections.Generic;
+using Welririx.Core.AccessControl;
 using Welririx.Core.Data;
 using Welririx.Resources.Employee;
 
@@ -27,6 +28,14 @@ namespace Welririx.Core.Security
 			}
 		}
 
+		/// <summary>Ends the user's connection (an open transaction rolls back).</summary>
+		public void SignOut()
+		{
+			if (provider != null) provider.Close();
+			provider = null;
+			employee = null;
+		}
+
 		public Provider GetProvider()
 		{
 			if (provider == null)
@@ -34,8 +43,24 @@ namespace Welririx.Core.Security
 			return provider;
 		}
 
-		/// <summary>True when the setting AccessRights (rights separated by ';', a trailing * matches any rest) grants the right.</summary>
 		public bool HaveAccRight(string right)
+		{
+			return AccessRights.Granted(right);
+		}
+
+		public bool HasAccess(List<string> path)
+		{
+			return HaveAccRight(string.Join("/", path.ToArray()));
+		}
+	}
+}
+
+namespace Welririx.Core.AccessControl
+{
+	public static class AccessRights
+	{
+		/// <summary>True when the setting AccessRights (rights separated by ';', a trailing * matches any rest) grants the right.</summary>
+		public static bool Granted(string right)
 		{
 			foreach (string granted in ServerApplication.Setting("AccessRights").Split(';'))
 			{
@@ -46,11 +71,6 @@ namespace Welririx.Core.Security
 					return true;
 			}
 			return false;
-		}
-
-		public bool HasAccess(List<string> path)
-		{
-			return HaveAccRight(string.Join("/", path.ToArray()));
 		}
 	}
 }

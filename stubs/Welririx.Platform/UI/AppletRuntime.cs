@@ -40,6 +40,16 @@ namespace Welririx.UI.Web
 		/// <summary>Processes a page request (path below the web folder, query); set by the host.</summary>
 		public static Func<string, string, string> ProcessPage;
 
+		/// <summary>Closes every window without action and signs the user out (a test's fresh start).</summary>
+		public static void Reset()
+		{
+			Windows.Clear();
+			Log.Clear();
+			Session.Clear();
+			pending.Clear();
+			User.SignOut();
+		}
+
 		public static Window Top { get { return Windows.Count > 0 ? Windows[Windows.Count - 1] : null; } }
 
 		/// <summary>Runs after the current gesture: page loads, methods named by CloseModalView, answers.</summary>

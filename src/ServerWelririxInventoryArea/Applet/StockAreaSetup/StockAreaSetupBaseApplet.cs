@@ -6,7 +6,6 @@ using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Interfaces;
 using Welririx.Core.Business;
 
 namespace Welririx.Inventory.StockAreaSetupApplet
