@@ -138,9 +138,19 @@ namespace Welririx.Inventory.AuditDefinition
 			{ "AuditDefinition.StockArea", "STKAREAKEY" }, { "AuditDefinition.StockArea.StockAreaKey", "STKAREAKEY" },
 		};
 
+		int unsavedKey;
+
 		public int StockArea { get; set; }
 
 		protected override IComponent CreateChild() { return new AuditDefinitionComponent { CurrentUser = CurrentUser }; }
+
+		/// <summary>An unsaved member gets a temporary negative key, so that RemoveByKey finds it.</summary>
+		public override Result Add(IComponent child)
+		{
+			IAuditDefinition audit = child as IAuditDefinition;
+			if (audit != null && audit.AuditDefinitionKey == 0) audit.AuditDefinitionKey = --unsavedKey;
+			return base.Add(child);
+		}
 
 		protected override int KeyOf(IComponent child) { return ((IAuditDefinition)child).AuditDefinitionKey; }
 
