@@ -289,17 +289,18 @@ namespace Welririx.Host
 				return;
 			}
 			AppletRuntime.Log.Add("page: " + (top.Page == null ? top.Url : top.Page.ViewPage) + (top.Title != null ? " (" + top.Title + ")" : ""));
-			if (top.Page != null) ShowControls(top.Applet, top.Page);
+			if (top.Page != null) ShowControls(top.Applet, top.Page, false);
 		}
 
-		static void ShowControls(VisualApplet applet, Control root)
+		static void ShowControls(VisualApplet applet, Control root, bool disabled)
 		{
 			foreach (Control control in root.Controls)
 			{
 				if (!control.Visible) continue;
 				string name = control.ID == null ? null : applet.GetDecoratedName(control.ID);
 				WelririxControl shown = control as WelririxControl;
-				string flags = shown != null && !shown.Enabled ? " (disabled)" : "";
+				bool off = disabled || (shown != null && !shown.Enabled);
+				string flags = off ? " (disabled)" : "";
 				if (control is Welririx.UI.Web.Controls.Grid)
 					ShowGrid(name, ((Welririx.UI.Web.Controls.Grid)control).State);
 				else if (control is ValueControl)
@@ -317,7 +318,7 @@ namespace Welririx.Host
 					AppletRuntime.Log.Add("  [" + (shown.Text ?? shown.ID) + "] -> " + shown.Method + flags);
 				else if (shown != null && !string.IsNullOrEmpty(shown.Text))
 					AppletRuntime.Log.Add("  " + control.ID + ": " + shown.Text);
-				if (!(control is Welririx.UI.Web.Controls.Grid)) ShowControls(applet, control);
+				if (!(control is Welririx.UI.Web.Controls.Grid)) ShowControls(applet, control, off);
 			}
 		}
 

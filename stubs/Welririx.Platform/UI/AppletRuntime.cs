@@ -75,6 +75,8 @@ namespace Welririx.UI.Web
 
 		public static VisualApplet Create(string className)
 		{
+			foreach (string file in System.IO.Directory.GetFiles(System.Web.HttpRuntime.BinDirectory, "*.dll"))
+				System.Reflection.Assembly.Load(System.IO.Path.GetFileNameWithoutExtension(file));
 			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type type = assembly.GetType(className);
