@@ -161,6 +161,7 @@ namespace Welririx.Host
 			List<string> keys = new List<string>();
 			GridState.GridRow row = null;
 			string action = words.Count > 2 ? words[2] : "";
+			if (action == "add" && !grid.CanAdd) throw new InvalidOperationException("grid " + words[1] + " takes no new rows");
 			if (action == "add") row = grid.EditorRow.Copy();
 			for (int i = 3; i < words.Count; i++)
 			{
@@ -325,7 +326,7 @@ namespace Welririx.Host
 		static void ShowGrid(string name, GridState grid)
 		{
 			List<string> headers = grid.Columns.ConvertAll(c => c.ID);
-			AppletRuntime.Log.Add("  grid " + name + ": " + string.Join(" | ", headers.ToArray()));
+			AppletRuntime.Log.Add("  grid " + name + ": " + string.Join(" | ", headers.ToArray()) + (grid.CanAdd ? "" : " (no add)"));
 			foreach (GridState.GridRow row in grid.Rows)
 			{
 				List<string> cells = grid.Columns.ConvertAll(c => { GridState.GridCell cell = row.Cells.Find(c); return cell == null ? "" : Convert.ToString(cell.Value); });
