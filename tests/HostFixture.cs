@@ -9,7 +9,7 @@ namespace Welririx.Tests
 	/// <summary>One host over build/web for all tests; each test starts with no window open and the schema loaded afresh.</summary>
 	public class HostFixture
 	{
-		public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
+		public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(HostFixture).Assembly.Location), "..", ".."));
 		public readonly HostSession Session = HostSession.Start(Path.Combine(Root, "build", "web"));
 
 		public void Reset()
