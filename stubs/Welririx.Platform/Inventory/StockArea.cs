@@ -151,14 +151,10 @@ namespace Welririx.Inventory.StockArea
 
 		internal void Fill(DataRow row)
 		{
-			int key = Db.Int(row, "STKAREAKEY");
-			if (key != StockAreaKey)
-			{
-				locations = null;
-				partsWithoutLocation = null;
-				audits = null;
-			}
-			StockAreaKey = key;
+			locations = null;
+			partsWithoutLocation = null;
+			audits = null;
+			StockAreaKey = Db.Int(row, "STKAREAKEY");
 			StockArea = Db.Str(row, "STKAREA");
 			Description = Db.Str(row, "STKDESC");
 			CostingMethod = Db.Str(row, "COSTMETHOD");
