@@ -1,0 +1,186 @@
+using System;
+using Xunit;
+
+namespace Welririx.Tests
+{
+	/// <summary>Stock area lookup (search, delete), audit criteria popup, stock information window and the framework rules they rest on.</summary>
+	public class LookupAndCriteriaTests : HostTest
+	{
+		const string Criteria = "INSERT INTO CORE.EVTHANDLER (FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME, METHODNAME) VALUES "
+			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Fast movers', 'FastMovers'), "
+			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Costly parts', 'Costly'), "
+			+ "('Inventory', 'StockInformation', 'OtherEvent', 'Other event', 'Other');";
+
+		public LookupAndCriteriaTests(HostFixture host) : base(host) { }
+
+		void CreateArea(string name, params string[] gestures)
+		{
+			Run("open StockAreaSetupApplet", "set EBStockArea " + name);
+			Run(gestures);
+			Assert.Contains("PostAddStockArea.aspx", Run("call SaveStockArea"));
+			Run("close");
+		}
+
+		string Lookup(params string[] gestures)
+		{
+			Run("open StockAreaLookupApplet", "call PerformSearch");
+			return Run(gestures);
+		}
+
+		[Fact]
+		public void SelectedStockAreaIsDeletedAndGoneFromTheSearch()
+		{
+			CreateArea("Main");
+			CreateArea("Second");
+
+			string output = Lookup("show", "grid gdStockAreaLookup select 3", "call OnStockAreaDelete", "show", "call OnDeleteConfirmOK", "show");
+
+			Assert.Contains("- Main |", output);
+			Assert.Contains("window opened: /StockAreaSetup/StockAreaDeleteConfirm.aspx", output);
+			Assert.Contains("tbStockAreaDeleteConfirm:   Delete Stock Area(s) ?", output);
+			Assert.Contains("search: 1 found", output);
+			Assert.EndsWith("- Main |  |  |  | 2" + Environment.NewLine, output);
+			output = Run("close", "open StockAreaLookupApplet", "call PerformSearch", "show");
+			Assert.Contains("applet closed: StockAreaLookupApplet", output);
+			Assert.Contains("search: 1 found", output);
+			Assert.DoesNotContain("Second", output);
+		}
+
+		[Fact]
+		public void DeleteWithoutSelectionOrCancelledDeletesNothing()
+		{
+			CreateArea("Main");
+
+			string output = Lookup("call OnStockAreaDelete", "grid gdStockAreaLookup select 2", "call OnStockAreaDelete", "call OnDeleteConfirmCancel", "call PerformSearch", "show");
+
+			Assert.Contains("message box: Select at least one stock area.", output);
+			Assert.Contains("window closed: /StockAreaSetup/StockAreaDeleteConfirm.aspx", output);
+			Assert.DoesNotContain("DeleteStockArea", output);
+			Assert.Contains("search: 1 found", output);
+			Assert.Contains(" Main |  |  |  | 2", output);
+		}
+
+		[Fact]
+		public void StockedAreasAreRefusedWhetherTheStockIsInALocationOrNot()
+		{
+			Sql("INSERT INTO INVENTORY.PRTCAT (PRTNO, PRTDESC, COSTMETHOD) VALUES ('P1', 'Bolt', 'FIFO');");
+			CreateArea("Shelved", "call OpenLocationStockInformationWin", "set ebLocationName A1", "set ebPartNumber P1", "set ebQtyperUnitofIssue 1", "call SaveLocationStockInformation");
+			CreateArea("Loose", "grid gdPartStockInformation add", "set ebPartNumber P1", "set ebQtyperUnitofIssue 1", "call SavePartStockInformation");
+			CreateArea("Empty");
+			Sql("INSERT INTO INVENTORY.PRTLOT (STKKEY, LOTNO, QTY) SELECT STKKEY, 'L1', 5 FROM INVENTORY.PRTSTK WHERE STKKEY > 1;");
+
+			string output = Lookup("grid gdStockAreaLookup select 2 3 4", "call OnStockAreaDelete", "call OnDeleteConfirmOK", "show");
+
+			Assert.Contains("message box: The stock area(s) 'Shelved', 'Loose' still hold stock and cannot be deleted.", output);
+			Assert.Contains("search: 2 found", output);
+			Assert.Contains("- Loose |", output);
+			Assert.Contains("- Shelved |", output);
+			Assert.DoesNotContain("- Empty |", output);
+		}
+
+		[Fact]
+		public void AreaWithoutTheAccessRightIsNotDeleted()
+		{
+			CreateArea("Main");
+			CreateArea("Second");
+			Environment.SetEnvironmentVariable("WELRIRIX_ACCESSRIGHTS", "Inventory Control/Stock Area/Main");
+
+			string output = Lookup("grid gdStockAreaLookup select 2 3", "call OnStockAreaDelete", "call OnDeleteConfirmOK", "show");
+
+			Assert.Contains("message box: You do not have the access right to delete the stock area(s) 'Second'.", output);
+			Assert.Contains("- Second |", output);
+			Assert.DoesNotContain("- Main |", output);
+		}
+
+		[Fact]
+		public void CriteriaFormulaSelectedInThePopupGoesIntoTheAuditRow()
+		{
+			Sql(Criteria);
+
+			string output = Run("open StockAreaSetupApplet", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria", "show",
+				"grid CalcGrid select 3", "call OnNavSelect", "grid gdAudits add gcAuditCode=A1", "show");
+
+			Assert.Contains("window opened: /StockAreaSetup/AuditCriteriaPopup.aspx (Formula Popup)", output);
+			Assert.Contains("- Costly parts | 3", output);
+			Assert.Contains("- Fast movers | 2", output);
+			Assert.DoesNotContain("Other event", output);
+			Assert.Contains("applet closed: AuditCriteriaSelectionApplet", output);
+			Assert.Contains("| A1 |  | 3 | Costly parts", output);
+		}
+
+		[Fact]
+		public void DeletedCriteriaFormulaIsNoLongerListed()
+		{
+			Sql(Criteria);
+
+			string output = Run("open StockAreaSetupApplet", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria", "grid CalcGrid delete 3", "close",
+				"call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria", "show");
+
+			Assert.DoesNotContain("error", output);
+			Assert.EndsWith("grid CalcGrid: FormulaName | intName" + Environment.NewLine + "    - Fast movers | 2" + Environment.NewLine, output);
+		}
+
+		[Fact]
+		public void CodingOrEditingACriteriaReListsTheFormulasWhenTheEditorCloses()
+		{
+			Sql(Criteria);
+			Run("open StockAreaSetupApplet", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria");
+
+			string output = Run("call CodeNewCalculation", "show");
+			Assert.Contains("window opened: Welririx.EventMaintenance.CodeEventApplet Welririx.Inventory.StockInformation, AuditAddCriteria, component (answer", output);
+			Assert.Contains("window: Welririx.EventMaintenance.CodeEventApplet", output);
+			Assert.Contains("(waits for return <value> or cancel)", output);
+			Sql("INSERT INTO CORE.EVTHANDLER (FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME) VALUES ('Inventory', 'StockInformation', 'AuditAddCriteria', 'Slow movers');");
+			Assert.Contains("- Slow movers | 5", Run("return", "show"));
+
+			output = Run("grid CalcGrid update 2", "show");
+			Assert.Contains("window opened: Welririx.EventMaintenance.CodeEventApplet Welririx.Inventory.StockInformation, AuditAddCriteria, component, , 2", output);
+			Sql("UPDATE CORE.EVTHANDLER SET DISPLAYNAME = 'Very fast movers' WHERE HANDLERKEY = 2;");
+			output = Run("cancel", "show");
+			Assert.Contains("page: AuditCriteriaPopup.aspx", output);
+			Assert.Contains("- Very fast movers | 2", output);
+		}
+
+		[Fact]
+		public void StockInformationAppletOpensItsWindow()
+		{
+			string output = Run("open StockInformationApplet", "show", "close", "show");
+
+			Assert.Contains("window opened: /StockAreaSetup/StockInformation.aspx", output);
+			Assert.Contains("ebPartNumber =  (required)", output);
+			Assert.Contains("applet closed: StockInformationApplet", output);
+			Assert.Contains("no window is open", output);
+		}
+
+		[Fact]
+		public void RequiredControlsAreCheckedOnTheShownPageOnly()
+		{
+			string output = Run("open StockAreaSetupApplet", "call OpenLocationStockInformationWin", "call SaveLocationStockInformation", "show");
+
+			Assert.Contains("validation ebLocationName: Location is required.", output);
+			Assert.DoesNotContain("EBStockArea", output);
+			Assert.Contains("page: LocationStockInformation.aspx", output);
+			output = Run("set ebLocationName A1", "call SaveLocationStockInformation", "call SaveStockArea", "show");
+			Assert.Contains("window closed: /StockAreaSetup/LocationStockInformation.aspx", output);
+			Assert.Contains("validation EBStockArea: Stock Area is required.", output);
+			Assert.Contains("page: StockAreaSetup.aspx", output);
+			Assert.Contains("- A1 |", output);
+		}
+
+		[Fact]
+		public void ClosingThePopupHandsNothingBackAndRestoresTheCallersPage()
+		{
+			Sql(Criteria);
+
+			string output = Run("open StockAreaSetupApplet", "set EBStockArea Main", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria",
+				"grid CalcGrid select 3", "close", "show", "grid gdAudits add gcAuditCode=A1", "show", "close", "show");
+
+			Assert.Contains("applet closed: AuditCriteriaSelectionApplet", output);
+			Assert.Contains("EBStockArea = Main (required)", output);
+			Assert.Contains("| A1 |  | 1 | " + Environment.NewLine, output);
+			Assert.DoesNotContain("Costly parts", output);
+			Assert.Contains("applet closed: StockAreaSetupApplet", output);
+			Assert.EndsWith("no window is open" + Environment.NewLine, output);
+		}
+	}
+}
