@@ -180,6 +180,10 @@ namespace Welririx.Host
 			switch (action)
 			{
 				case "add":
+					foreach (GridColumn column in grid.Columns)
+					{
+						if (row.Cells.Find(column) == null) row.Cells.Set(column, "");
+					}
 					grid.AddedRows.Add(row);
 					result = control.AddMethod != null ? Invoke(applet, control.AddMethod, null) : applet.AddRows(grid);
 					grid.AddedRows.Clear();
