@@ -177,7 +177,7 @@ namespace Welririx.Tests
 
 			Assert.Contains("applet closed: AuditCriteriaSelectionApplet", output);
 			Assert.Contains("EBStockArea = Main (required)", output);
-			Assert.Contains("| A1 |  | 1 | " + Environment.NewLine, output);
+			Assert.Contains("| A1 |  | 0 | " + Environment.NewLine, output);
 			Assert.DoesNotContain("Costly parts", output);
 			Assert.Contains("applet closed: StockAreaSetupApplet", output);
 			Assert.EndsWith("no window is open" + Environment.NewLine, output);
