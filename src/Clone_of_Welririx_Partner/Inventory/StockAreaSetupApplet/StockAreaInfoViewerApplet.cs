@@ -1622,6 +1622,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                             result = result + OpenMessageBox(message);
 
 							result = SetControlValue(InfoGroupName, true);
+							SaveStateValue("MultipleParts", true);
 							break;
 						}
 					}
@@ -1654,6 +1655,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 					result = result + LoadLocalString(ref message, "LocReqdValidation");
 					result =  result + OpenMessageBox(message);
 					result = result + SetControlValue(InfoGroupName, false);
+					SaveStateValue("LocationsRequired", false);
 				}
 			}
 			return result;
