@@ -413,18 +413,22 @@ namespace Welririx.UI.Web
 			return name == null ? Result.Failure(9044, "No control like " + part) : SetControlValue(name, value);
 		}
 
+		/// <summary>Sets the property (e.g. IsVisible) of each control of the page whose decorated name contains the part.</summary>
 		public Result SetControlAttributeContaining(string part, string attribute, object value)
 		{
-			foreach (KeyValuePair<string, Control> entry in vcontext.Controls)
-			{
-				if (!entry.Key.Contains(part)) continue;
-				PropertyInfo property = entry.Value.GetType().GetProperty(attribute);
-				if (property != null) property.SetValue(entry.Value, PropertyPath.ConvertTo(value, property.PropertyType), null);
-			}
-			Control control = FindControl(part);
-			if (control != null && control.GetType().GetProperty(attribute) != null)
-				control.GetType().GetProperty(attribute).SetValue(control, PropertyPath.ConvertTo(value, control.GetType().GetProperty(attribute).PropertyType), null);
+			if (vcontext.Page != null) SetAttribute(vcontext.Page, part, attribute, value);
 			return Result.Success;
+		}
+
+		static void SetAttribute(Control root, string part, string attribute, object value)
+		{
+			foreach (Control control in root.Controls)
+			{
+				PropertyInfo property = control.GetType().GetProperty(attribute);
+				if (control.ID != null && property != null && Decorate(control).Contains(part))
+					property.SetValue(control, PropertyPath.ConvertTo(value, property.PropertyType), null);
+				SetAttribute(control, part, attribute, value);
+			}
 		}
 
 		public string GetDecoratedName(string id)
