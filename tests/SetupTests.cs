@@ -64,6 +64,31 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void SaveRepeatedAfterARefusedSave_InsertsTheLocationsAndTheirParts()
+		{
+			Run("open StockAreaSetupApplet", "set EBStockArea South");
+			AddLocation("S1", "P100");
+			AddLocation("S2", "XX");
+			Assert.Contains("error: Part 'XX' is not in the part catalog.", Run("call SaveStockArea"));
+			Run("grid gdStockLocation update S2", "set ebPartNumber P200", "call SaveLocationStockInformation");
+			Assert.Contains("PostAddStockArea.aspx", Run("call SaveStockArea"));
+
+			string output = Run("call OpenInfoviewer", "show");
+			Assert.Contains("| S1 |  | 0 |  | 1 | P100 | Yes", output);
+			Assert.Contains("| S2 |  | 0 |  | 1 | P200 | Yes", output);
+		}
+
+		[Fact]
+		public void SaveAgainAfterBack_IsRefusedAsATakenName()
+		{
+			Run("open StockAreaSetupApplet", "set EBStockArea West", "grid gdStockLocation add gcLocationName=W1 gcLocationDescription=Shelf");
+			Assert.Contains("PostAddStockArea.aspx", Run("call SaveStockArea"));
+			string output = Run("call GetPreviousPage", "call SaveStockArea");
+			Assert.Contains("validation EBStockArea: A stock area with this name already exists.", output);
+			Assert.DoesNotContain("PostAddStockArea", output);
+		}
+
+		[Fact]
 		public void Locations_AddAndEditThroughTheLocationWindow()
 		{
 			string output = Run("open StockAreaSetupApplet", "set EBStockArea Main", "call OpenLocationStockInformationWin", "show");

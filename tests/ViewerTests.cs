@@ -251,6 +251,26 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void AuditCodeDeletedInTheGridIsDeletedWhenTheStockAreaIsUpdated()
+		{
+			Sql("INSERT INTO INVENTORY.AUDITDEF (AUDITKEY, STKAREAKEY, AUDITCODE, AUDITDESC) VALUES (2, 2, 'S1', 'Weekly'), (3, 2, 'S2', 'Monthly');");
+			Assert.Contains("record updated", View(2, "grid gdAudits delete 2", "call UpdateStockArea"));
+			string output = Reload(2);
+			Assert.DoesNotContain("S1", output);
+			Assert.Contains("- 3 | S2 | Monthly |  | 1", output);
+		}
+
+		[Fact]
+		public void AuditCodeWithoutCriteriaRefusesTheCriteriaOfAnotherEventOnEdit()
+		{
+			Sql("INSERT INTO INVENTORY.AUDITDEF (AUDITKEY, STKAREAKEY, AUDITCODE) VALUES (2, 2, 'S1');"
+				+ "INSERT INTO CORE.EVTHANDLER (HANDLERKEY, FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME) VALUES (2, 'Inventory', 'Part', 'Other', 'Other event');");
+			string output = View(2, "grid gdAudits update 2 \"gcAuditCriteria=Other event\"");
+			Assert.Contains("validation StockAreaViewer_AuditCodes_gdAudits!gcAuditCriteria: The audit criteria is not valid.", output);
+			Assert.Contains("- 2 | S1 |  |  | 1", Reload(2));
+		}
+
+		[Fact]
 		public void NextAndPreviousLoadTheNeighbouringStockArea()
 		{
 			Environment.SetEnvironmentVariable(Rights, "Inventory Control/Stock Area/Main");

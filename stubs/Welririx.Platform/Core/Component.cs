@@ -166,6 +166,9 @@ namespace Welririx.Core.Business
 	{
 		protected readonly List<IComponent> Items = new List<IComponent>();
 
+		/// <summary>Members that a grid took out; the owner's save marks them deleted.</summary>
+		public readonly List<IComponent> Removed = new List<IComponent>();
+
 		public int MaxRecords { get; set; }
 
 		public int Count { get { return Items.Count; } }

@@ -45,6 +45,7 @@ namespace Welririx.Core.Data
 	public class Provider
 	{
 		readonly string connectionString;
+		readonly List<Action> undoOnRollBack = new List<Action>();
 		MySqlConnection connection;
 
 		public MySqlTransaction Transaction { get; private set; }
@@ -72,6 +73,13 @@ namespace Welririx.Core.Data
 			if (connection != null) connection.Dispose();
 			connection = null;
 			Transaction = null;
+			undoOnRollBack.Clear();
+		}
+
+		/// <summary>Undoes a component's change (a key the transaction gave it) when the transaction rolls back.</summary>
+		public void OnRollBack(Action undo)
+		{
+			if (Transaction != null) undoOnRollBack.Add(undo);
 		}
 
 		public Result BeginTransaction()
@@ -81,11 +89,14 @@ namespace Welririx.Core.Data
 
 		public Result CommitTransaction()
 		{
+			undoOnRollBack.Clear();
 			return Try(() => { if (Transaction != null) Transaction.Commit(); Transaction = null; });
 		}
 
 		public Result RollBackTransaction()
 		{
+			for (int i = undoOnRollBack.Count - 1; i >= 0; i--) undoOnRollBack[i]();
+			undoOnRollBack.Clear();
 			return Try(() => { if (Transaction != null) Transaction.Rollback(); Transaction = null; });
 		}
 

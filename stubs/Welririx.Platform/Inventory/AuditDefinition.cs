@@ -82,7 +82,7 @@ namespace Welririx.Inventory.AuditDefinition
 			}
 			AuditCriteriaFormula.Clear();
 			AuditCriteriaFormula.HandlerKey = Db.Int(row, "HANDLERKEY");
-			AuditCriteriaFormula.LoadByKey();
+			if (AuditCriteriaFormula.HandlerKey > 1) AuditCriteriaFormula.LoadByKey();
 		}
 
 		Result Check()
@@ -108,7 +108,10 @@ namespace Welririx.Inventory.AuditDefinition
 			long id;
 			result = Db.Exec(this, "INSERT INTO INVENTORY.AUDITDEF (STKAREAKEY, AUDITCODE, AUDITDESC, HANDLERKEY, DELETED) VALUES (@AREA, @CODE, @DESC, @HANDLER, 0)",
 				out id, "@AREA", Db.Key(StockArea.StockAreaKey), "@CODE", AuditCode.Trim(), "@DESC", Description ?? "", "@HANDLER", HandlerKey());
-			if (result.IsSuccess) AuditDefinitionKey = (int)id;
+			if (result.HasFailed) return result;
+			int before = AuditDefinitionKey;
+			Provider.OnRollBack(() => AuditDefinitionKey = before);
+			AuditDefinitionKey = (int)id;
 			return result;
 		}
 

@@ -173,14 +173,14 @@ namespace Welririx.Inventory.StockArea
 		}
 
 		/// <summary>Checks the name and resolves the administrator and the supplying stock area to their keys.</summary>
-		Result Check(out int adminKey, out int supplyKey)
+		Result Check(int ownKey, out int adminKey, out int supplyKey)
 		{
 			adminKey = 1;
 			supplyKey = 1;
 			if ((StockArea ?? "").Trim().Length == 0) return Result.Failure(6010, "A stock area name is required.");
 			DataTable table;
 			Result result = Db.Query(this, "SELECT COUNT(*) AS N FROM INVENTORY.STKAREA WHERE STKAREA = @NAME AND DELETED = 0 AND STKAREAKEY != @KEY",
-				out table, "@NAME", StockArea.Trim(), "@KEY", StockAreaKey);
+				out table, "@NAME", StockArea.Trim(), "@KEY", ownKey);
 			if (result.HasFailed) return result;
 			if (Db.Int(table.Rows[0], "N") > 0) return Result.Failure(6011, "Stock area '" + StockArea.Trim() + "' already exists.");
 			result = ((EmployeeComponent)StockAreaAdministrator).Resolve(out adminKey);
@@ -211,12 +211,14 @@ namespace Welririx.Inventory.StockArea
 		public override Result Add()
 		{
 			int adminKey, supplyKey;
-			Result result = Check(out adminKey, out supplyKey);
+			Result result = Check(0, out adminKey, out supplyKey);
 			if (result.HasFailed) return result;
 			long id;
 			result = Db.Exec(this, "INSERT INTO INVENTORY.STKAREA (STKAREA, STKDESC, COSTMETHOD, LOCREQ, MULTIPLES, ADMINKEY, SUPPLYKEY, ASSETKEY, UNITID, ASSETTYPE, ADDEDBY, ADDEDDT, DELETED)"
 				+ " VALUES (@NAME, @DESC, @COST, @LOCREQ, @MULT, @ADMIN, @SUPPLY, @ASSET, @UNIT, @ATYPE, @BY, @AT, 0)", out id, Values(adminKey, supplyKey));
 			if (result.HasFailed) return result;
+			int before = StockAreaKey;
+			Provider.OnRollBack(() => StockAreaKey = before);
 			StockAreaKey = (int)id;
 			supplyingKey = supplyKey;
 			return ProcessCollectionsRecursively ? result + SaveMembers() : result;
@@ -226,7 +228,7 @@ namespace Welririx.Inventory.StockArea
 		public override Result Update()
 		{
 			int adminKey, supplyKey;
-			Result result = Check(out adminKey, out supplyKey);
+			Result result = Check(StockAreaKey, out adminKey, out supplyKey);
 			if (result.HasFailed) return result;
 			result = Db.Exec(this, "UPDATE INVENTORY.STKAREA SET STKAREA = @NAME, STKDESC = @DESC, COSTMETHOD = @COST, LOCREQ = @LOCREQ, MULTIPLES = @MULT, ADMINKEY = @ADMIN,"
 				+ " SUPPLYKEY = @SUPPLY, ASSETKEY = @ASSET, UNITID = @UNIT, ASSETTYPE = @ATYPE WHERE STKAREAKEY = @KEY", Values(adminKey, supplyKey));
@@ -241,6 +243,11 @@ namespace Welririx.Inventory.StockArea
 			if (audits != null)
 			{
 				audits.StockArea = StockAreaKey;
+				foreach (IAuditDefinition removed in audits.Removed)
+				{
+					result += removed.AuditDefinitionKey > 1 ? removed.Delete() : Result.Success;
+					if (result.HasFailed) return result;
+				}
 				foreach (IAuditDefinition audit in audits)
 				{
 					audit.StockArea.StockAreaKey = StockAreaKey;

@@ -262,6 +262,8 @@ namespace Welririx.Inventory.StockInformation
 				out id, Values(auditKey));
 			if (result.IsSuccess)
 			{
+				int before = StockInformationKey;
+				Provider.OnRollBack(() => StockInformationKey = before);
 				StockInformationKey = (int)id;
 				lots = null;
 			}

@@ -138,6 +138,8 @@ namespace Welririx.Inventory.StockLocation
 			result = Db.Exec(this, "INSERT INTO INVENTORY.PRTLOC (STKAREAKEY, STKLOC, LOCDESC, LOCSIZE, UOM, ADDEDBY, ADDEDDT, DELETED) VALUES (@AREA, @NAME, @DESC, @SIZE, @UOM, @BY, @AT, 0)",
 				out id, Values());
 			if (result.HasFailed) return result;
+			int before = StockLocationKey;
+			Provider.OnRollBack(() => StockLocationKey = before);
 			StockLocationKey = (int)id;
 			return ProcessCollectionsRecursively ? result + SaveMembers() : result;
 		}

@@ -592,7 +592,9 @@ namespace Welririx.UI.Web
 			foreach (object key in grid.DeletedKeys)
 			{
 				IComponent member = MemberOf(grid, key);
-				if (member != null) result += members.Remove(member);
+				if (member == null) continue;
+				result += members.Remove(member);
+				members.Removed.Add(member);
 			}
 			grid.Refresh(true);
 			return result;
