@@ -47,6 +47,24 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void TypedCriteriaNarrowTheSearchAndTheListAfterADeleteKeepsThem()
+		{
+			Sql("INSERT INTO INVENTORY.STKAREA (STKAREAKEY, STKAREA, DELETED) VALUES (2, 'East', 0), (3, 'West', 0), (4, 'Old', 1), (5, 'North', 0);");
+			Run("open StockAreaLookupApplet");
+			Assert.Contains("search: 0 found", Run("set EBStockArea Old", "call PerformSearch"));
+			string output = Run("set EBStockArea West", "call PerformSearch", "show");
+			Assert.Contains("search: 1 found", output);
+			Assert.Contains("- West |", output);
+
+			output = Run("set EBStockArea \"\"", "call PerformSearch", "grid gdStockAreaLookup select 2 3", "call OnStockAreaDelete", "call OnDeleteConfirmOK", "show");
+			Assert.Contains("search: 3 found", output);
+			Assert.Contains("StockAreaLookup_EBStockArea = " + Environment.NewLine, output);
+			output = Run("call PerformSearch", "show");
+			Assert.Contains("search: 1 found", output);
+			Assert.Contains("- North |", output);
+		}
+
+		[Fact]
 		public void DeleteWithoutSelectionOrCancelledDeletesNothing()
 		{
 			CreateArea("Main");

@@ -18,23 +18,25 @@ namespace Welririx.Search
 			return SetViewPage("/Search.aspx?layout=" + layout);
 		}
 
-		/// <summary>Gathers the layout's filled criteria and searches.</summary>
+		/// <summary>Searches by the layout's criteria.</summary>
 		public Result PerformSearch()
 		{
-			DBOperativeCollection wheres = new DBOperativeCollection();
+			return PerformSearch(new DBOperativeCollection(), false);
+		}
+
+		/// <summary>The layout's criteria keep what the user typed, not the values that the applet loads into their components.</summary>
+		protected override bool ShowsComponents { get { return false; } }
+
+		/// <summary>Fills the layout's grid with the components (of the grid's Bind) that match; unless substitute, the layout's filled criteria are added to wheres.</summary>
+		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
+		{
 			foreach (KeyValuePair<string, Control> entry in VContext.Controls)
 			{
 				ValueControl box = entry.Value as ValueControl;
 				string value = box == null ? "" : Convert.ToString(box.Value);
-				if (box != null && box.Bind != null && value.Length > 0 && !(box is CheckBox))
+				if (!substitute && box != null && box.Bind != null && value.Length > 0 && !(box is CheckBox))
 					wheres.Add(new IDOperativeByCommonID("", box.Bind, ComparisonOperator.Like, "%" + value + "%"));
 			}
-			return PerformSearch(wheres, false);
-		}
-
-		/// <summary>Fills the layout's grid with the components (of the grid's Bind) that match.</summary>
-		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
-		{
 			foreach (KeyValuePair<string, Control> entry in VContext.Controls)
 			{
 				Grid grid = entry.Value as Grid;

@@ -294,13 +294,16 @@ namespace Welririx.UI.Web
 			}
 		}
 
+		/// <summary>Whether bound controls show their component property anew after each gesture.</summary>
+		protected virtual bool ShowsComponents { get { return true; } }
+
 		/// <summary>Shows each bound control's component property anew.</summary>
 		internal void RefreshBindings()
 		{
 			foreach (KeyValuePair<string, Control> entry in vcontext.Controls)
 			{
 				ValueControl box = entry.Value as ValueControl;
-				if (box != null && box.Bind != null && RootOf(box.Bind) != null)
+				if (box != null && box.Bind != null && RootOf(box.Bind) != null && ShowsComponents)
 				{
 					box.Value = box.Convert(TryGetComponentProperty(box.Bind));
 					vcontext.ControlValues[entry.Key] = box.Value;
