@@ -133,7 +133,7 @@ namespace Welririx.Tests
 			Assert.Contains("window closed: /StockAreaSetup/StockInformationDeleteConfirm.aspx", output);
 			Assert.Contains("window closed: /StockAreaSetup/LocationStockInformation.aspx", output);
 			Assert.Contains("message box: Location 'B2' is now the primary location of part 'P100'.", output);
-			Assert.Matches(@"ebPartNumber = \r?\n", Run("grid gdStockLocation update B1", "show", "close"));
+			Assert.Matches(@"ebPartNumber =  \[search\] -> OpenPartPopup\r?\n", Run("grid gdStockLocation update B1", "show", "close"));
 
 			// Deleting a row: the location goes; B2 keeps P100.
 			AddLocation("B3", "P200");
@@ -228,12 +228,11 @@ namespace Welririx.Tests
 			Assert.Contains("CBLocationsRequired = False", output);
 			Assert.DoesNotContain("(no add)", output);
 
-			// ClearForm empties the controls named "eb..." only: the form's EB fields keep their values.
-			output = Run("set EBStockArea Main", "call ClearForm", "show");
-			Assert.DoesNotContain("error", output);
-			Assert.Contains("EBStockArea = Main (required)", output);
+			output = Run("set EBStockArea Main", "set EBDescription Store", "call ClearForm", "show");
+			Assert.Contains("EBStockArea =  (required)", output);
+			Assert.Contains("EBDescription = " + System.Environment.NewLine, output);
 
-			output = Run("call SaveStockArea", "call GetPreviousPage", "show");
+			output = Run("set EBStockArea Main", "call SaveStockArea", "call GetPreviousPage", "show");
 			Assert.Contains("page: /StockAreaSetup/StockAreaSetup.aspx", output);
 			Assert.Contains("EBStockArea = Main (required)", output);
 			output = Run("call RestartProcess", "show");
@@ -249,14 +248,14 @@ namespace Welririx.Tests
 			Sql("INSERT INTO INVENTORY.AUDITDEF (AUDITCODE, AUDITDESC) VALUES ('Q1', 'Quarterly');"
 				+ "INSERT INTO CORE.EVTHANDLER (FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME) VALUES ('Inventory', 'StockInformation', 'AuditAddCriteria', 'High value'), ('Inventory', 'StockInformation', 'AuditAddCriteria', 'Low value');");
 			Run("open StockAreaSetupApplet", "set EBStockArea Main", "grid gdPartStockInformation add");
-			string output = Run("call OpenPartPopup from ebPartNumber", "return P100", "show");
-			Assert.Contains("window opened: Welririx.Inventory.Setup.PartPopupApplet", output);
+			string output = Run("set ebPartNumber P1", "call OpenPartPopup", "return P100", "show");
+			Assert.Contains("window opened: Welririx.Inventory.Setup.PartPopupApplet P1 ", output);
 			Assert.Contains("ebPartNumber = P100 (required)", output);
 			Assert.Contains("ebPartDescription = Bolt", output);
 			output = Run("call OpenPartPopup from ebPartNumber", "cancel", "show");
 			Assert.Contains("ebPartNumber = P100 (required)", output);
 
-			output = Run("call OpenAuditCodePopup from ebCode", "show");
+			output = Run("call OpenAuditCodePopup", "show");
 			Assert.Contains("window opened: search AuditDefinition", output);
 			Assert.Contains("- 2 | Q1 | Quarterly |", output);
 			Assert.Contains("ebCode = Q1", Run("return 2", "show"));

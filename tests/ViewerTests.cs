@@ -75,7 +75,8 @@ namespace Welririx.Tests
 			Assert.Contains("- 3 | A1 | Shelf", output);
 			Assert.Contains("- P2 | Nut | 3", output);
 			Assert.Contains("button btnEdit hidden", output);
-			Assert.Contains("button btnEdit visible", Run("close", "open StockAreaInfoViewerApplet 3"));
+			Assert.DoesNotContain("-> UpdateStockArea", output);
+			Assert.Contains("[Save] -> UpdateStockArea", Run("close", "open StockAreaInfoViewerApplet 3", "show"));
 		}
 
 		[Fact]
@@ -185,6 +186,17 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void TypedPartNumberCopiesThePartsOrderSettingsAndCostingMethod()
+		{
+			string output = View(2, "grid gdPartStockInformation add", "set ebPartNumber P1", "show");
+
+			Assert.Contains("cbAllowOrdering = True", output);
+			Assert.Contains("ebNormalBidPeriod = 7", output);
+			Assert.Contains("ebReorderLevel = 4", output);
+			Assert.Contains("DDBCostingMethod = FIFO", output);
+		}
+
+		[Fact]
 		public void PartsWithoutALocationRules()
 		{
 			Sql(Stock);
@@ -291,12 +303,12 @@ namespace Welririx.Tests
 		[Fact]
 		public void SupplyingStockAreaIsPickedFromThePopupAndOpensItsOwnViewer()
 		{
-			string output = View(2, "call OnStockAreaPopup from ebSupplyingStockArea", "show", "return Spare", "call UpdateStockArea");
+			string output = View(2, "set ebSupplyingStockArea Sp", "call OnStockAreaPopup", "show", "return Spare", "call UpdateStockArea");
 
-			Assert.Contains("window: Welririx.Inventory.Setup.StockAreaPopupApplet", output);
+			Assert.Contains("window: Welririx.Inventory.Setup.StockAreaPopupApplet True, Sp", output);
 			Assert.Contains("record updated", output);
 			Assert.Contains("StockAreaViewer_Information_ebSupplyingStockArea = Spare", Reload(2));
-			output = Run("call OnOpenSupplyStockArea from ebSupplyingStockArea", "show");
+			output = Run("call OnOpenSupplyStockArea", "show");
 			Assert.Contains("window opened: /StockAreaSetup/StockAreaViewer.aspx", output);
 			Assert.Contains("EBStockArea = Spare (required) (disabled)", output);
 			Assert.Contains("EBStockArea = Main", Run("close", "show"));
@@ -305,10 +317,11 @@ namespace Welririx.Tests
 		[Fact]
 		public void LotAndSerialOpensTheOtherModulesWindowForTheStockInformation()
 		{
-			string output = View(2, "grid gdStockLocation update 4", "call OnOpenSerialAndLot", "cancel", "show");
+			string output = View(2, "grid gdStockLocation update 4", "show", "call OnOpenSerialAndLot", "cancel");
 
+			Assert.Contains("lblSerialPart: This part is tracked by lot or serial number." + Environment.NewLine + "  [Lot and Serial] -> OnOpenSerialAndLot", output);
 			Assert.Contains("window opened: Welririx.Inventory.PartCatalogApplet.PartLotSerialApplet 2", output);
-			Assert.Contains("page: LocationStockInformation.aspx", output);
+			Assert.DoesNotContain("Lot and Serial", Run("close", "grid gdStockLocation update 3", "show"));
 		}
 	}
 }

@@ -429,7 +429,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
             while (eEnum.MoveNext())
             {
-                if (eEnum.Key.ToString().IndexOf("eb") != -1) //match a parial string in a string
+                if (eEnum.Key.ToString().IndexOf("eb", StringComparison.OrdinalIgnoreCase) != -1) //match a parial string in a string
                 {
                     alCV.Add(eEnum.Key.ToString());
                 }

@@ -142,7 +142,7 @@ namespace Welririx.Host
 			Result result = applet.SetControlValue(name, value);
 			ValueControl box = applet.FindByName(name) as ValueControl;
 			if (box is EditBox) ((EditBox)box).OnTextChanged();
-			if (box != null && box.Method != null)
+			if (box != null && box.Method != null && applet.GetType().GetMethod(box.Method, Type.EmptyTypes) != null)
 			{
 				applet.VContext.SourceID = name;
 				result += Invoke(applet, box.Method, null);
@@ -231,6 +231,14 @@ namespace Welririx.Host
 				applet.VContext.SourceID = applet.GetDecoratedName(words[from + 1]);
 				words = words.GetRange(0, from);
 			}
+			else
+			{
+				foreach (KeyValuePair<string, Control> entry in applet.VContext.Controls)
+				{
+					EditBox box = entry.Value as EditBox;
+					if (box != null && (box.SearchMethod == words[1] || box.LinkMethod == words[1])) applet.VContext.SourceID = entry.Key;
+				}
+			}
 			object value = words.Count > 2 ? Typed(string.Join(" ", words.GetRange(2, words.Count - 2).ToArray())) : null;
 			VisualApplet.Report(Invoke(applet, words[1], value));
 		}
@@ -317,7 +325,9 @@ namespace Welririx.Host
 						foreach (DropDownItem item in ((DropDownBox)box).Items) items += (items.Length > 0 ? ", " : " [") + item.Display + "=" + item.Value;
 						if (items.Length > 0) items += "]";
 					}
-					AppletRuntime.Log.Add("  " + name + " = " + box.Value + (box.Required ? " (required)" : "") + flags + items);
+					EditBox edit = box as EditBox;
+					string methods = edit == null ? "" : (edit.SearchMethod != null ? " [search] -> " + edit.SearchMethod : "") + (edit.LinkMethod != null ? " [link] -> " + edit.LinkMethod : "");
+					AppletRuntime.Log.Add("  " + name + " = " + box.Value + (box.Required ? " (required)" : "") + flags + items + methods);
 				}
 				else if (shown != null && shown.Method != null)
 					AppletRuntime.Log.Add("  [" + (shown.Text ?? shown.ID) + "] -> " + shown.Method + flags);

@@ -5,12 +5,12 @@
 	</w:NavigationBar>
 	<w:NavigationBar id="nbBtnAction" runat="server"/>
 	<w:GroupBox id="gbPart" runat="server" GroupBoxTitle="Part">
-		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number" Required="true"/>
-		<w:Button id="button2" runat="server" Text="Find Part" Method="OpenPartPopup"/>
+		<w:EditBox id="ebPartNumber" runat="server" Bind="StockInformation.Part.PartNumber" Label="Part Number" Required="true" Method="OnPartChanged" SearchMethod="OpenPartPopup"/>
 		<w:EditBox id="ebPartDescription" runat="server" Bind="StockInformation.Part.Description" Label="Part Description"/>
 		<w:CheckBox id="cbPrimaryLocation" runat="server" Bind="StockInformation.PrimaryLocation" Label="Primary Location"/>
-		<w:Label id="lblSerialPart" runat="server" Text="This part is tracked by lot or serial number." Visible="false"/>
-		<w:Button id="button4" runat="server" Text="Lot and Serial" Method="OnOpenSerialAndLot"/>
+		<w:Label id="lblSerialPart" runat="server" Text="This part is tracked by lot or serial number." Visible="false">
+			<w:Button id="button4" runat="server" Text="Lot and Serial" Method="OnOpenSerialAndLot"/>
+		</w:Label>
 		<w:EditBox id="ebOnHand" runat="server" Label="On Hand" DataType="Double" Enabled="false"/>
 		<w:EditBox id="ebAvailable" runat="server" Label="Available" DataType="Double" Enabled="false"/>
 		<w:EditBox id="ebReserved" runat="server" Label="Reserved" DataType="Double" Enabled="false"/>
@@ -44,8 +44,7 @@
 		<w:EditBox id="ebAveragePartCost" runat="server" Label="Average Part Cost" DataType="Double" Enabled="false"/>
 	</w:GroupBox>
 	<w:GroupBox id="gbAudits" runat="server" GroupBoxTitle="Audits">
-		<w:EditBox id="ebCode" runat="server" Bind="StockInformation.AuditDefinition.AuditCode" Label="Audit Code"/>
-		<w:Button id="button3" runat="server" Text="Find Audit Code" Method="OpenAuditCodePopup"/>
+		<w:EditBox id="ebCode" runat="server" Bind="StockInformation.AuditDefinition.AuditCode" Label="Audit Code" SearchMethod="OpenAuditCodePopup"/>
 		<w:EditBox id="ebLastCount" runat="server" Label="Last Count" Enabled="false"/>
 	</w:GroupBox>
 </form>

@@ -4,6 +4,9 @@ namespace Welririx.UI.Web.Controls
 	public abstract class Command
 	{
 		public abstract string Describe();
+
+		/// <summary>What the command does to the page's controls.</summary>
+		public virtual void Apply(Page page) { }
 	}
 
 	public class CmdSetValidationMsg : Command
@@ -52,5 +55,11 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public override string Describe() { return "button " + button + (visible ? " visible" : " hidden"); }
+
+		public override void Apply(Page page)
+		{
+			System.Web.UI.Control control = page.FindControl(button);
+			if (control != null) control.Visible = visible;
+		}
 	}
 }

@@ -43,6 +43,9 @@ namespace Welririx.UI.Web.Controls
 	{
 		/// <summary>String (default), Double, Integer.</summary>
 		public string DataType { get; set; }
+		/// <summary>The applet methods that search for the box's value and follow it as a link; Method runs when the value changes.</summary>
+		public string SearchMethod { get; set; }
+		public string LinkMethod { get; set; }
 		public event EventHandler TextChanged;
 
 		public override object Convert(object value)

@@ -18,6 +18,7 @@ namespace Welririx.UI.Web.Controls
 		public Result AddCommand(Command command)
 		{
 			commands.Add(command);
+			command.Apply(this);
 			AppletRuntime.Log.Add(command.Describe());
 			return Result.Success;
 		}

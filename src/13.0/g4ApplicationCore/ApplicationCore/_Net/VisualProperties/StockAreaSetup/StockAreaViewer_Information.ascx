@@ -5,9 +5,7 @@
 	<w:CheckBox id="CBLocationsRequired" runat="server" Bind="StockArea.LocationsRequired" Label="Locations Required" Method="OnChangeLocReqd"/>
 	<w:CheckBox id="CBAreMultiplesPerLocationAllowed" runat="server" Bind="StockArea.AreMultiplesPerLocationAllowed" Label="Multiple Parts per Location" Method="OnChangeMultipleParts"/>
 	<w:EditBox id="ebAdministrator" runat="server" Bind="StockArea.StockAreaAdministrator.EmployeeID" Label="Administrator"/>
-	<w:EditBox id="ebSupplyingStockArea" runat="server" Bind="StockArea.SupplyingStockArea.StockArea" Label="Supplying Stock Area"/>
-	<w:TextButton id="tbSupplyingStockAreaPopup" runat="server" Text="Find Stock Area" Method="OnStockAreaPopup"/>
-	<w:TextButton id="tbOpenSupplyingStockArea" runat="server" Text="View Supplying Stock Area" Method="OnOpenSupplyStockArea"/>
+	<w:EditBox id="ebSupplyingStockArea" runat="server" Bind="StockArea.SupplyingStockArea.StockArea" Label="Supplying Stock Area" SearchMethod="OnStockAreaPopup" LinkMethod="OnOpenSupplyStockArea"/>
 	<w:Label id="Label1" runat="server" Text="Budget Number"/>
 	<w:UserControlContainer id="uccBudgetNumber" runat="server"/>
 </w:GroupBox>
