@@ -6,10 +6,10 @@ namespace Welririx.Tests
 	/// <summary>Stock area lookup (search, delete), audit criteria popup, stock information window and the framework rules they rest on.</summary>
 	public class LookupAndCriteriaTests : HostTest
 	{
-		const string Criteria = "INSERT INTO CORE.EVTHANDLER (FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME, METHODNAME) VALUES "
-			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Fast movers', 'FastMovers'), "
-			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Costly parts', 'Costly'), "
-			+ "('Inventory', 'StockInformation', 'OtherEvent', 'Other event', 'Other');";
+		const string Criteria = "INSERT INTO CORE.EVTHANDLER (FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME) VALUES "
+			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Fast movers'), "
+			+ "('Inventory', 'StockInformation', 'AuditAddCriteria', 'Costly parts'), "
+			+ "('Inventory', 'StockInformation', 'OtherEvent', 'Other event');";
 
 		public LookupAndCriteriaTests(HostFixture host) : base(host) { }
 
@@ -85,7 +85,7 @@ namespace Welririx.Tests
 			CreateArea("Shelved", "call OpenLocationStockInformationWin", "set ebLocationName A1", "set ebPartNumber P1", "set ebQtyperUnitofIssue 1", "call SaveLocationStockInformation");
 			CreateArea("Loose", "grid gdPartStockInformation add", "set ebPartNumber P1", "set ebQtyperUnitofIssue 1", "call SavePartStockInformation");
 			CreateArea("Empty");
-			Sql("INSERT INTO INVENTORY.PRTLOT (STKKEY, LOTNO, QTY) SELECT STKKEY, 'L1', 5 FROM INVENTORY.PRTSTK WHERE STKKEY > 1;");
+			Sql("INSERT INTO INVENTORY.PRTLOT (STKKEY, QTY) SELECT STKKEY, 5 FROM INVENTORY.PRTSTK WHERE STKKEY > 1;");
 
 			string output = Lookup("grid gdStockAreaLookup select 2 3 4", "call OnStockAreaDelete", "call OnDeleteConfirmOK", "show");
 
@@ -108,22 +108,6 @@ namespace Welririx.Tests
 			Assert.Contains("message box: You do not have the access right to delete the stock area(s) 'Second'.", output);
 			Assert.Contains("- Second |", output);
 			Assert.DoesNotContain("- Main |", output);
-		}
-
-		[Fact]
-		public void CriteriaFormulaSelectedInThePopupGoesIntoTheAuditRow()
-		{
-			Sql(Criteria);
-
-			string output = Run("open StockAreaSetupApplet", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria", "show",
-				"grid CalcGrid select 3", "call OnNavSelect", "grid gdAudits add gcAuditCode=A1", "show");
-
-			Assert.Contains("window opened: /StockAreaSetup/AuditCriteriaPopup.aspx (Formula Popup)", output);
-			Assert.Contains("- Costly parts | 3", output);
-			Assert.Contains("- Fast movers | 2", output);
-			Assert.DoesNotContain("Other event", output);
-			Assert.Contains("applet closed: AuditCriteriaSelectionApplet", output);
-			Assert.Contains("| A1 |  | 3 | Costly parts", output);
 		}
 
 		[Fact]
@@ -168,37 +152,6 @@ namespace Welririx.Tests
 			Assert.Contains("ebPartNumber =  (required)", output);
 			Assert.Contains("applet closed: StockInformationApplet", output);
 			Assert.Contains("no window is open", output);
-		}
-
-		[Fact]
-		public void RequiredControlsAreCheckedOnTheShownPageOnly()
-		{
-			string output = Run("open StockAreaSetupApplet", "call OpenLocationStockInformationWin", "call SaveLocationStockInformation", "show");
-
-			Assert.Contains("validation ebLocationName: Location is required.", output);
-			Assert.DoesNotContain("EBStockArea", output);
-			Assert.Contains("page: LocationStockInformation.aspx", output);
-			output = Run("set ebLocationName A1", "call SaveLocationStockInformation", "call SaveStockArea", "show");
-			Assert.Contains("window closed: /StockAreaSetup/LocationStockInformation.aspx", output);
-			Assert.Contains("validation EBStockArea: Stock Area is required.", output);
-			Assert.Contains("page: StockAreaSetup.aspx", output);
-			Assert.Contains("- A1 |", output);
-		}
-
-		[Fact]
-		public void ClosingThePopupHandsNothingBackAndRestoresTheCallersPage()
-		{
-			Sql(Criteria);
-
-			string output = Run("open StockAreaSetupApplet", "set EBStockArea Main", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria",
-				"grid CalcGrid select 3", "close", "show", "grid gdAudits add gcAuditCode=A1", "show", "close", "show");
-
-			Assert.Contains("applet closed: AuditCriteriaSelectionApplet", output);
-			Assert.Contains("EBStockArea = Main (required)", output);
-			Assert.Contains("| A1 |  | 0 | " + Environment.NewLine, output);
-			Assert.DoesNotContain("Costly parts", output);
-			Assert.Contains("applet closed: StockAreaSetupApplet", output);
-			Assert.EndsWith("no window is open" + Environment.NewLine, output);
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Welririx.Tests
 			+ "INSERT INTO INVENTORY.PRTLOC (STKLOCKEY, STKAREAKEY, STKLOC, LOCDESC) VALUES (2, 2, ' ', ''), (3, 2, 'A1', 'Shelf'), (4, 2, 'B2', 'Bin'), (5, 3, ' ', '');"
 			+ "INSERT INTO INVENTORY.PRTSTK (STKKEY, PRTKEY, STKLOCKEY, STKAREAKEY, PRIMLOC, QTYPERUOI, CANORDER, BIDPERIOD, REORDLVL) VALUES "
 			+ "(2, 2, 4, 2, 'Y', 1, 'Y', 7, 4), (3, 3, 2, 2, 'N', 1, 'N', 0, 0);";
-		const string Stock = "INSERT INTO INVENTORY.PRTLOT (STKKEY, LOTNO, QTY) VALUES (2, 'L1', 5), (3, 'L2', 2);";
+		const string Stock = "INSERT INTO INVENTORY.PRTLOT (STKKEY, QTY) VALUES (2, 5), (3, 2);";
 		const string Rights = "WELRIRIX_ACCESSRIGHTS";
 
 		public ViewerTests(HostFixture host) : base(host) { }
@@ -248,7 +248,7 @@ namespace Welririx.Tests
 		[Fact]
 		public void AuditCodesAreAddedAndUpdatedThroughTheGrid()
 		{
-			Sql("INSERT INTO CORE.EVTHANDLER (HANDLERKEY, FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME, METHODNAME) VALUES (2, 'Inventory', 'StockInformation', 'AuditAddCriteria', 'Big parts', 'BigParts');");
+			Sql("INSERT INTO CORE.EVTHANDLER (HANDLERKEY, FAMILY, OBJECTNAME, EVENTNAME, DISPLAYNAME) VALUES (2, 'Inventory', 'StockInformation', 'AuditAddCriteria', 'Big parts');");
 			string output = View(2, "grid gdAudits add gcAuditCode=C1 gcAuditDescription=Monthly", "call OnAuditCriteriaFormulaPopup from gdAudits!gcAuditCriteria",
 				"grid CalcGrid select 2", "call OnNavSelect", "grid gdAudits add gcAuditCode=C2", "grid gdAudits update 2 gcAuditDescription=Weekly \"gcAuditCriteria=Big parts\"",
 				"grid gdAudits update 3 gcAuditCriteria=", "grid gdAudits add gcAuditCode=C1", "grid gdAudits add gcAuditCode=C3 gcAuditCriteria=Nope");

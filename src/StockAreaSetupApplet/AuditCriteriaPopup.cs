@@ -11,7 +11,9 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		protected Welririx.UI.Web.Controls.NavigationBar nbAuditCriteria;
 		protected Welririx.UI.Web.Controls.Grid CalcGrid;
 
-		/// <summary>The grid of criteria formulas (key column intName, display column FormulaName).</summary>
+		/// <summary>
+		/// The grid of criteria formulas (key column intName, display column FormulaName).
+		/// </summary>
 		public Grid SelectionGrid
 		{
 			get { return CalcGrid; }

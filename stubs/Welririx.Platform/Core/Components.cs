@@ -20,7 +20,6 @@ namespace Welririx.Core
 			ServerApplication.Register("Welririx.Inventory.AuditDefinitionCollection", typeof(Inventory.AuditDefinition.AuditDefinitionCollection));
 			ServerApplication.Register("Welririx.Core.WelririxEvent", typeof(Events.WelririxEvent));
 			ServerApplication.Register("Welririx.Core.EventHandler", typeof(Events.EventHandler));
-			ServerApplication.Register("Welririx.Core.EventHandlerCollection", typeof(Events.EventHandlerCollection));
 			ServerApplication.Register("Welririx.Resources.Employee", typeof(Resources.Employee.EmployeeComponent));
 		}
 	}

@@ -20,19 +20,17 @@ namespace Welririx.Core.Data
 
 	public class DBParameterCollection : List<DBParameter> { }
 
-	public enum ComparisonOperator { Equal, Equals = Equal, NotEqual, Like, GreaterThan, LessThan }
+	public enum ComparisonOperator { Equal, Equals = Equal, NotEqual, Like }
 
 	/// <summary>A condition on a component property path ("StockInformation.StockArea.StockAreaKey").</summary>
 	public class IDOperativeByCommonID
 	{
-		public string Family { get; private set; }
 		public string Path { get; private set; }
 		public ComparisonOperator Operator { get; private set; }
 		public object Value { get; private set; }
 
 		public IDOperativeByCommonID(string family, string path, ComparisonOperator op, object value)
 		{
-			Family = family;
 			Path = path;
 			Operator = op;
 			Value = value;
@@ -146,10 +144,6 @@ namespace Welririx.Core.Data
 					lastInsertId = command.LastInsertedId;
 				}
 				return Result.Success;
-			}
-			catch (MySqlException exc)
-			{
-				return Result.Failure(exc.Number == 1062 ? 6011 : 9012, exc.Message, exc);
 			}
 			catch (Exception exc)
 			{

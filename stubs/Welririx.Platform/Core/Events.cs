@@ -14,7 +14,6 @@ namespace Welririx.Core.Business
 
 	public interface IEventHandlerCollection : IComponent, IEnumerable
 	{
-		int Count { get; }
 	}
 
 	public interface IWelririxEvent : IComponent
@@ -55,15 +54,7 @@ namespace Welririx.Core.Events
 			}
 		}
 
-		public override Result Load()
-		{
-			if (ProductFamilyName.Length == 0 || BusinessObjectName.Length == 0 || Name.Length == 0)
-				return Result.Failure(9040, "An event needs a product family, a business object and a name");
-			return Result.Success;
-		}
-
-		public override Result LoadByKey() { return Load(); }
-		public override Result LoadByID() { return Load(); }
+		public override Result Load() { return Result.Success; }
 
 		public override Result Clear()
 		{
@@ -80,7 +71,6 @@ namespace Welririx.Core.Events
 	{
 		public int HandlerKey { get; set; }
 		public string HandlerDisplayName { get; set; }
-		public string MethodName { get; set; }
 		public string ProductFamilyName { get; set; }
 		public string BusinessObjectName { get; set; }
 		public string EventName { get; set; }
@@ -94,7 +84,6 @@ namespace Welririx.Core.Events
 		{
 			HandlerKey = 1;
 			HandlerDisplayName = "";
-			MethodName = "";
 			IsDeleted = 0;
 			return Result.Success;
 		}
@@ -104,19 +93,16 @@ namespace Welririx.Core.Events
 			return Db.LoadRow(this, "SELECT * FROM CORE.EVTHANDLER WHERE HANDLERKEY = @KEY", Fill, "@KEY", HandlerKey);
 		}
 
-		/// <summary>By display name (within the handler's event when it names one).</summary>
+		/// <summary>By display name within the handler's event.</summary>
 		public override Result LoadByID()
 		{
-			string sql = "SELECT * FROM CORE.EVTHANDLER WHERE DISPLAYNAME = @NAME AND DELETED = @DELETED AND HANDLERKEY > 1";
-			if ((EventName ?? "").Length > 0)
-				sql += " AND FAMILY = @FAMILY AND OBJECTNAME = @OBJECT AND EVENTNAME = @EVENT";
-			return Db.LoadRow(this, sql + " ORDER BY HANDLERKEY", Fill, "@NAME", (HandlerDisplayName ?? "").Trim(), "@DELETED", IsDeleted,
+			return Db.LoadRow(this, "SELECT * FROM CORE.EVTHANDLER WHERE DISPLAYNAME = @NAME AND DELETED = @DELETED AND HANDLERKEY > 1"
+				+ " AND FAMILY = @FAMILY AND OBJECTNAME = @OBJECT AND EVENTNAME = @EVENT ORDER BY HANDLERKEY", Fill, "@NAME", (HandlerDisplayName ?? "").Trim(), "@DELETED", IsDeleted,
 				"@FAMILY", ProductFamilyName, "@OBJECT", BusinessObjectName, "@EVENT", EventName);
 		}
 
 		public override Result Delete()
 		{
-			if (HandlerKey <= 1) return Result.Failure(9041, "No event handler to delete");
 			Result result = Db.Exec(this, "UPDATE CORE.EVTHANDLER SET DELETED = 1 WHERE HANDLERKEY = @KEY", "@KEY", HandlerKey);
 			if (result.IsSuccess) IsDeleted = 1;
 			return result;
@@ -126,7 +112,6 @@ namespace Welririx.Core.Events
 		{
 			HandlerKey = Db.Int(row, "HANDLERKEY");
 			HandlerDisplayName = Db.Str(row, "DISPLAYNAME");
-			MethodName = Db.Str(row, "METHODNAME");
 			ProductFamilyName = Db.Str(row, "FAMILY");
 			BusinessObjectName = Db.Str(row, "OBJECTNAME");
 			EventName = Db.Str(row, "EVENTNAME");

@@ -80,8 +80,6 @@ namespace Welririx.Inventory
 				{
 					case ComparisonOperator.NotEqual: op = " != "; break;
 					case ComparisonOperator.Like: op = " LIKE "; break;
-					case ComparisonOperator.GreaterThan: op = " > "; break;
-					case ComparisonOperator.LessThan: op = " < "; break;
 					default: op = " = "; break;
 				}
 				string name = "@p" + parameters.Count / 2;

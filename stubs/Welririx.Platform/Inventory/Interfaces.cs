@@ -79,7 +79,6 @@ namespace Welririx.Inventory
 	public interface IStockInformationCollection : IComponent, IEnumerable
 	{
 		int StockArea { get; set; }
-		int MaxRecords { get; set; }
 		int Count { get; }
 		IComponent this[int index] { get; }
 		Result Add(IComponent child);
@@ -98,13 +97,8 @@ namespace Welririx.Inventory
 		int StockArea { get; set; }
 		int MaxRecords { get; set; }
 		int Count { get; }
-		IComponent this[int index] { get; }
 		Result Add(IComponent child);
-		Result Remove(IComponent child);
 		Result RemoveAt(int index);
-		Result RemoveByKey(int key);
-		IComponent NewChild();
-		Result Load(DBOperativeCollection operatives);
 		void DisableAutoPage();
 		Result ValidateAndAdd(IStockLocation stockLocation);
 		Result ValidateAndUpdate(IStockLocation stockLocation);
@@ -135,13 +129,11 @@ namespace Welririx.Inventory
 
 	public interface IStockLotInfo
 	{
-		string LotNumber { get; }
 		double Quantity { get; }
 	}
 
 	public interface ILotTransaction
 	{
-		string LotNumber { get; }
 		double Quantity { get; }
 	}
 }

@@ -12,8 +12,6 @@ namespace Welririx.Inventory.StockInformation
 	/// <summary>A lot's quantity of a stock information.</summary>
 	public class LotQuantity : IStockLotInfo, ILotTransaction
 	{
-		public int LotKey { get; internal set; }
-		public string LotNumber { get; internal set; }
 		public double Quantity { get; internal set; }
 		public double Reserved { get; internal set; }
 	}
@@ -87,7 +85,7 @@ namespace Welririx.Inventory.StockInformation
 						DataTable table;
 						Db.Query(this, "SELECT * FROM INVENTORY.PRTLOT WHERE STKKEY = @KEY AND DELETED = 0 AND LOTKEY > 1 ORDER BY LOTKEY", out table, "@KEY", StockInformationKey);
 						foreach (DataRow row in table.Rows)
-							lots.Add(new LotQuantity { LotKey = Db.Int(row, "LOTKEY"), LotNumber = Db.Str(row, "LOTNO"), Quantity = Db.Dbl(row, "QTY"), Reserved = Db.Dbl(row, "RESERVED") });
+							lots.Add(new LotQuantity { Quantity = Db.Dbl(row, "QTY"), Reserved = Db.Dbl(row, "RESERVED") });
 					}
 				}
 				return lots;

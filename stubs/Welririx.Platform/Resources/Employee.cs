@@ -16,19 +16,16 @@ namespace Welririx.Resources.Employee
 	{
 		public int EmployeeKey { get; set; }
 		public string EmployeeID { get; set; }
-		public string Name { get; set; }
 
 		public EmployeeComponent()
 		{
 			EmployeeID = "";
-			Name = "";
 		}
 
 		public override Result Clear()
 		{
 			EmployeeKey = 0;
 			EmployeeID = "";
-			Name = "";
 			IsDeleted = 0;
 			return Result.Success;
 		}
@@ -48,7 +45,6 @@ namespace Welririx.Resources.Employee
 		{
 			EmployeeKey = Db.Int(row, "EMPKEY");
 			EmployeeID = Db.Str(row, "EMPID");
-			Name = Db.Str(row, "EMPNAME");
 			IsDeleted = Db.Int(row, "DELETED");
 		}
 

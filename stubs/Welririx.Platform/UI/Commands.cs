@@ -24,7 +24,7 @@ namespace Welririx.UI.Web.Controls
 
 	public class CmdShowMessageBox : Command
 	{
-		public enum MessageBoxType { Notification, MBT_Warning, MBT_Error }
+		public enum MessageBoxType { Notification, MBT_Warning }
 
 		readonly string message;
 		readonly MessageBoxType type;
@@ -35,7 +35,7 @@ namespace Welririx.UI.Web.Controls
 			this.type = type;
 		}
 
-		public override string Describe() { return (type == MessageBoxType.MBT_Warning ? "warning box: " : type == MessageBoxType.MBT_Error ? "error box: " : "message box: ") + message; }
+		public override string Describe() { return (type == MessageBoxType.MBT_Warning ? "warning box: " : "message box: ") + message; }
 	}
 
 	public class CmdUpdateRecordSuccess : Command

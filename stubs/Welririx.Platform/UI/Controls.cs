@@ -76,16 +76,14 @@ namespace Welririx.UI.Web.Controls
 	{
 		public string Display { get; private set; }
 		public string Value { get; private set; }
-		public object Tag { get; private set; }
-
-		public DropDownItem(string display, string value) : this(display, value, null) { }
-
-		public DropDownItem(string display, string value, object tag)
+		public DropDownItem(string display, string value)
 		{
 			Display = display;
 			Value = value;
-			Tag = tag;
 		}
+
+		/// <summary>The tag is not kept: nothing reads it.</summary>
+		public DropDownItem(string display, string value, object tag) : this(display, value) { }
 	}
 
 	public class DropDownBox : ValueControl

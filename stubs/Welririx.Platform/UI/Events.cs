@@ -11,6 +11,5 @@ namespace Welririx.UI.Web.Events
 	{
 		public string AppletID { get; set; }
 		public object Applet { get; set; }
-		public EventDelegate Callback { get; set; }
 	}
 }

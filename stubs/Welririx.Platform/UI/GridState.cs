@@ -28,7 +28,7 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The grid's decorated name.</summary>
 		public string ID { get; set; }
 		public string Bind { get { return grid.Bind; } }
-		public string KeyColumn { get { return grid.KeyColumn; } set { grid.KeyColumn = value; } }
+		public string KeyColumn { get { return grid.KeyColumn; } }
 		public bool CanAdd { get; set; }
 		public List<GridColumn> Columns { get { return columns; } }
 		public List<GridRow> Rows { get { return rows; } }

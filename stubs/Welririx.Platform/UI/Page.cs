@@ -1,6 +1,5 @@
 // Stand-in of the Welririx platform: the base pages; a page hands itself to its applet when it loads.
 using System;
-using System.Collections.Generic;
 using Welririx.Core;
 using Welririx.UI.Web;
 
@@ -8,8 +7,6 @@ namespace Welririx.UI.Web.Controls
 {
 	public class Page : System.Web.UI.Page
 	{
-		readonly List<Command> commands = new List<Command>();
-
 		public string HeaderTitle { get; set; }
 
 		/// <summary>The file name of the page ("LocationStockInformation.aspx").</summary>
@@ -17,7 +14,6 @@ namespace Welririx.UI.Web.Controls
 
 		public Result AddCommand(Command command)
 		{
-			commands.Add(command);
 			command.Apply(this);
 			AppletRuntime.Log.Add(command.Describe());
 			return Result.Success;

@@ -39,14 +39,7 @@ namespace Welririx.UI.Web
 		public Controls.Page Page { get { return vcontext.Page; } }
 
 		/// <summary>The web folder of the module's views (a setting).</summary>
-		public string PagePath
-		{
-			get
-			{
-				string path = ServerApplication.Setting("PagePath");
-				return path.Length > 0 ? path : "/StockAreaSetup";
-			}
-		}
+		public string PagePath { get { return ServerApplication.Setting("PagePath"); } }
 
 		protected virtual string PageUrl { get { return ""; } }
 
@@ -172,7 +165,7 @@ namespace Welririx.UI.Web
 		protected Result CallChildApplet(string className, EventDelegate callback, params object[] args)
 		{
 			VisualApplet child = AppletRuntime.Create(className);
-			children.Add(new VisualDelegate { AppletID = child != null ? child.VContext.InstanceId : className, Applet = child, Callback = callback });
+			children.Add(new VisualDelegate { AppletID = child != null ? child.VContext.InstanceId : className, Applet = child });
 			if (child == null)
 			{
 				AppletRuntime.OpenForeign(this, className + (args.Length > 0 ? " " + string.Join(", ", Array.ConvertAll(args, a => Convert.ToString(a))) : ""), callback, null);
@@ -356,23 +349,18 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>"grid!column" names the cell of the grid's row being edited.</summary>
-		GridState.GridCell EditorCell(string name, bool create)
+		GridState.GridCell EditorCell(string name)
 		{
 			string[] parts = name.Split('!');
 			GridState grid = vcontext.ControlValues[GetDecoratedName(parts[0])] as GridState;
 			GridColumn column = grid == null ? null : grid.FindColumn(parts[1]);
 			if (column == null) return null;
-			if (create && grid.EditorRow.Cells.Find(column) == null) grid.EditorRow.Cells.Set(column, null);
+			if (grid.EditorRow.Cells.Find(column) == null) grid.EditorRow.Cells.Set(column, null);
 			return grid.EditorRow.Cells.Find(column);
 		}
 
 		public object GetControlValue(string name)
 		{
-			if (name != null && name.Contains("!"))
-			{
-				GridState.GridCell cell = EditorCell(name, false);
-				return cell == null ? null : cell.Value;
-			}
 			return name == null ? null : vcontext.ControlValues[name];
 		}
 
@@ -380,7 +368,7 @@ namespace Welririx.UI.Web
 		{
 			if (name.Contains("!"))
 			{
-				GridState.GridCell cell = EditorCell(name, true);
+				GridState.GridCell cell = EditorCell(name);
 				if (cell != null) cell.Value = value;
 				return Result.Success;
 			}
