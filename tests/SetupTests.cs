@@ -146,6 +146,23 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void Locations_AnEditRefusedForATakenNameKeepsTheLocation()
+		{
+			Run("open StockAreaSetupApplet", "set EBStockArea Main");
+			AddLocation("B1", "P100");
+			AddLocation("B2", "P200");
+			string output = Run("grid gdStockLocation update B1", "set ebLocationName B2", "call SaveLocationStockInformation", "show");
+			Assert.Contains("error: Location 'B2' already exists in the stock area.", output);
+			Assert.Contains("- B1 |", output);
+
+			output = Run("set CBAreMultiplesPerLocationAllowed true", "grid gdStockLocation update B1", "set ebLocationName B2",
+				"call SaveLocationMultiPartStockInformation", "show");
+			Assert.Contains("error: Location 'B2' already exists in the stock area.", output);
+			Assert.Contains("- B1 |", output);
+			Assert.Contains("| B1 |  | 0 |  | 1 | P100 | Yes", Run("call SaveStockArea", "call OpenInfoviewer", "show"));
+		}
+
+		[Fact]
 		public void Locations_MultiplePartsWindowAddsEditsAndDeletesParts()
 		{
 			Run("open StockAreaSetupApplet", "set EBStockArea Main", "set CBAreMultiplesPerLocationAllowed true");

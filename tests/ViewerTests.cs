@@ -167,6 +167,17 @@ namespace Welririx.Tests
 		}
 
 		[Fact]
+		public void RefusedStockInformationDeleteIsRolledBackAndHoldsNoLock()
+		{
+			Sql("DELIMITER //\nCREATE TRIGGER INVENTORY.REFUSE BEFORE UPDATE ON INVENTORY.PRTSTK FOR EACH ROW"
+				+ " IF NEW.DELETED = 1 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The delete is refused.'; END IF//\n");
+			string output = View(2, "grid gdStockLocation update 4", "call OnDeleteStockInformation", "call OnDeleteConfirmOK");
+
+			Assert.Contains("error: The delete is refused.", output);
+			Sql("SET SESSION innodb_lock_wait_timeout = 1; UPDATE INVENTORY.PRTSTK SET REORDLVL = 5 WHERE STKKEY = 2;");
+		}
+
+		[Fact]
 		public void PartsWithoutALocationAreAddedFromThePartPopupEditedAndDeleted()
 		{
 			string output = View(2, "grid gdPartStockInformation add", "call OpenPartPopup from ebPartNumber", "return P1", "show", "set ebQtyperUnitofIssue 2",

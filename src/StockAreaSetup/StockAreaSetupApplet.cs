@@ -285,6 +285,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                             }
                             catch (ResultException oResEx)
                             {
+                                result = oResEx.Result;
                                 if (oResEx.Result.Code == 6007)
                                 {
                                     result = this.Page.AddCommand(
@@ -806,14 +807,23 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                                     }
                                 }
 
-                                // Just to make sure that location was updated	
-                                result = oStockArea.StockLocations.RemoveAt(componentIndex);
-                                result = result + oStockArea.StockLocations.ValidateAndAdd(oStockLocation);
+                                // Just to make sure that location was updated; a refused location puts the saved one back
+                                IStockLocation oSavedStockLocation = (IStockLocation)((ComponentCollection)oStockArea.StockLocations)[componentIndex];
+                                Result oLocationResult = oStockArea.StockLocations.RemoveAt(componentIndex);
+                                oLocationResult = oLocationResult + oStockArea.StockLocations.ValidateAndAdd(oStockLocation);
+                                if (oLocationResult.IsSuccess == false)
+                                {
+                                    oStockArea.StockLocations.Add(oSavedStockLocation);
+                                }
+                                result = result + oLocationResult;
 
-                                RemoveLocationInformationFromCompList();
+                                if (result.IsSuccess == true)
+                                {
+                                    RemoveLocationInformationFromCompList();
 
-                                GridState oGrid = (GridState)GetControlValue("gdStockLocation");
-                                oGrid.Refresh(true);
+                                    GridState oGrid = (GridState)GetControlValue("gdStockLocation");
+                                    oGrid.Refresh(true);
+                                }
                             }
                         } 
                     }
@@ -871,12 +881,17 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                             else
                             {
                                 int componentIndex = int.Parse(GetStateValue("ComponentIndex").ToString());
+                                IStockLocation oSavedStockLocation = (IStockLocation)((ComponentCollection)oStockArea.StockLocations)[componentIndex];
 
                                 result = oStockArea.StockLocations.RemoveAt(componentIndex);
 
                                 if (result.IsSuccess == true)
                                 {
                                     result = oStockArea.StockLocations.ValidateAndAdd(oStockLocation);
+                                    if (result.IsSuccess == false)
+                                    {
+                                        oStockArea.StockLocations.Add(oSavedStockLocation);
+                                    }
                                 }
 
                                 if (result.IsSuccess == true)
@@ -1303,6 +1318,14 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                         result += ((IStockLocationCollection)oStockLocations).DeleteAStockInformation(oStockLocation, oStkInf, false, true);
                         break;
                     }
+                }
+                if (result.IsSuccess)
+                {
+                    result = result + oStockLocations.CommitTransaction();
+                }
+                else
+                {
+                    result = result + oStockLocations.RollBackTransaction();
                 }
             }
             return result;

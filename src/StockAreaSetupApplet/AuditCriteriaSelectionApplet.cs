@@ -191,9 +191,10 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 						codeEvent.RollBackTransaction();
 
 				}
-				catch
+				catch(Exception exc)
 				{
 					codeEvent.RollBackTransaction();
+					result += new Result(0, ResultSeverity.Error, exc.Message, exc);
 				}
 
 			}

@@ -477,7 +477,6 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			{
 				string alertMessage = "StockAreaAccRight";
 				this.LoadLocalString(ref alertMessage, alertMessage);
-				this.Page.AddCommand(new CmdUpdateRecordSuccess());
 				result += OpenMessageBox(alertMessage);
 			}
 			return result;
@@ -1353,9 +1352,10 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                     result = result + LoadPartsWithoutLocation();
 					result = result + LoadStockLocations();
 				}
-				catch(Exception)
+				catch(Exception exc)
 				{			
 					result = result + this.Rollback(stockInformationCollection);
+					result += new Result(0, ResultSeverity.Error, exc.Message, exc);
 				}
 				
 			}
@@ -1452,29 +1452,41 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			{
 				ComponentCollection stockLocations = (ComponentCollection)stockArea.StockLocations;
 				stockLocations.BeginTransaction();
-				foreach (IStockLocation stockLocation in stockLocations)
+				try
 				{
-					if (stockLocation.LocationName == nSelectedKey)
+					foreach (IStockLocation stockLocation in stockLocations)
 					{
-						IStockInformation stockInformation = (IStockInformation)(stockLocation.LocationStockInformation[0]);
-
-						double quantity = GetStockTotal(stockInformation);
-						if (quantity > 0)
+						if (stockLocation.LocationName == nSelectedKey)
 						{
-							string stockedStockInfo= "StockedStockInfo";
+							IStockInformation stockInformation = (IStockInformation)(stockLocation.LocationStockInformation[0]);
+
+							double quantity = GetStockTotal(stockInformation);
+							if (quantity > 0)
+							{
+								string stockedStockInfo= "StockedStockInfo";
 						
-							result = result + LoadLocalString(ref stockedStockInfo, "StockedStockInfo");
-							result = result + OpenMessageBox(stockedStockInfo);
+								result = result + LoadLocalString(ref stockedStockInfo, "StockedStockInfo");
+								result = result + OpenMessageBox(stockedStockInfo);
+								break;
+							}
+
+							result = result + ((IStockLocationCollection)stockLocations).DeleteAStockInformation(stockLocation, stockInformation, true, false);
 							break;
 						}
-
-						result = result + ((IStockLocationCollection)stockLocations).DeleteAStockInformation(stockLocation, stockInformation, true, false);
-						break;
 					}
+				}
+				catch (Exception)
+				{
+					Rollback(stockLocations);
+					throw;
 				}
 				if (result.IsSuccess)
 				{
 					result = result + Commit(stockLocations);
+				}
+				else
+				{
+					result = result + Rollback(stockLocations);
 				}
 			}
 			return result;

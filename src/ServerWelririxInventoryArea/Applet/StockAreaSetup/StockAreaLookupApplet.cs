@@ -169,7 +169,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 						{
 							if (CurrentUser.HaveAccRight("Inventory Control/Stock Area/" + StockArea))
 							{
-								result = DoStockAreaDelete(nKey);
+								result = result + DoStockAreaDelete(nKey);
 							}
 							else
 							{
