@@ -54,8 +54,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                             TextButton	tbConfirmStockAreaDelete = (TextButton)FindControl("tbStockAreaDeleteConfirm");
 							if (tbConfirmStockAreaDelete != null)
 							{
-								string fireEvent = "  Delete Stock Area(s) ?";
-								tbConfirmStockAreaDelete.Text	= fireEvent;
+								tbConfirmStockAreaDelete.Text	= "  Delete Stock Area(s) ?";
 							}
 						}
 					}
@@ -83,7 +82,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 				if (result.IsSuccess)
 				{
-					if ((IStockArea)this.CompList.GetByID(m_STOCKAREA) == null)
+					if (this.CompList.GetByID(m_STOCKAREA) == null)
 					{
 						IStockArea oStockArea = (IStockArea)ServerApplication.NewComponent("Welririx.Inventory.StockArea", null, this.CurrentUser);
 
@@ -165,7 +164,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 					string StockArea;
 					foreach (int nKey in Keys)
 					{
-						if(GetStockAreaWithStock(nKey, out StockArea))
+						if(IsStockAreaWithoutStock(nKey, out StockArea))
 						{
 							if (CurrentUser.HaveAccRight("Inventory Control/Stock Area/" + StockArea))
 							{
@@ -185,15 +184,15 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 					if (StockAreaWithStockNames.Count > 0)
 					{	
 						string Message = "";
-						bool			Ebt = false;
+						bool			bNameAdded = false;
 						for(int x = 0; x < StockAreaWithStockNames.Count; ++x)
 						{
-							if (Ebt)
+							if (bNameAdded)
 								Message = Message + ", " + "'" + StockAreaWithStockNames[x] + "'";
 							else
 							{
 								Message = Message + "'" + StockAreaWithStockNames[x] + "'";
-								Ebt = true;
+								bNameAdded = true;
 							}
 						}						
                         string strFormat = "StockedArea";
@@ -207,15 +206,15 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 					if (StockAreaWithoutAccessNames.Count > 0)
 					{	
 						string sMessage = "";
-						bool			bEnt = false;
+						bool			bNameAdded = false;
 						for(int x = 0; x < StockAreaWithoutAccessNames.Count; ++x)
 						{
-							if (bEnt)
+							if (bNameAdded)
 								sMessage = sMessage + ", " + "'" + StockAreaWithoutAccessNames[x] + "'";
 							else
 							{
 								sMessage = sMessage + "'" + StockAreaWithoutAccessNames[x] + "'";
-								bEnt = true;
+								bNameAdded = true;
 							}
 						}						
                         string strFormat = "StockAreaDelete";
@@ -312,7 +311,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			try
 			{
 				wheres = new DBOperativeCollection();
-				wheres.Add(new IDOperativeByCommonID("Inventory", "StockArea.IsDeleted", ComparisonOperator.Equals, 0));
+				wheres.Add(new IDOperativeByCommonID("Inventory", "StockArea.IsDeleted", ComparisonOperator.Equal, 0));
 			
 				result = base.PerformSearch(wheres, substitute);
 		
@@ -325,7 +324,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			return result;
 		}
 
-		private bool GetStockAreaWithStock(int nSelectedKey, out string StockArea)
+		private bool IsStockAreaWithoutStock(int nSelectedKey, out string StockArea)
 		{
 			double					dStock = 0;
 			IStockArea oStockArea = (IStockArea)this.CompList.GetByID(m_STOCKAREA);
@@ -340,8 +339,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 						
 						foreach (IStockLotInfo oStockLotInformation in oStockInformation.LocationLotStockInformation)
 						{
-							double Quantity = oStockLotInformation.Quantity;
-							dStock = dStock + Quantity;
+							dStock = dStock + oStockLotInformation.Quantity;
 						}
 					}
 				}	
@@ -350,8 +348,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 						
 					foreach (IStockLotInfo oStockLotInformation in oStockInformation.LocationLotStockInformation)
 					{
-						double Quantity = oStockLotInformation.Quantity;
-						dStock = dStock + Quantity;
+						dStock = dStock + oStockLotInformation.Quantity;
 					}
 				}
 

@@ -20,7 +20,7 @@ namespace Welririx.Core.Data
 
 	public class DBParameterCollection : List<DBParameter> { }
 
-	public enum ComparisonOperator { Equal, Equals = Equal, NotEqual, Like }
+	public enum ComparisonOperator { Equal, NotEqual, Like }
 
 	/// <summary>A condition on a component property path ("StockInformation.StockArea.StockAreaKey").</summary>
 	public class IDOperativeByCommonID
