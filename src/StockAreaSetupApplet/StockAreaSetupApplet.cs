@@ -119,20 +119,20 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                             {
                                 DropDownBox oDDB = (DropDownBox)GetByID("DDBCostingMethod");
 
-                                XmlTextReader oBufferElement = null;
+                                XmlTextReader oReader = null;
 
-                                result = m_DROPDOWNSOURCE.GetData(out oBufferElement);
+                                result = m_DROPDOWNSOURCE.GetData(out oReader);
 
                                 if (result.IsSuccess == true)
                                 {
-                                    while (oBufferElement.EOF == false && oBufferElement.NodeType != XmlNodeType.EndElement)
+                                    while (oReader.EOF == false && oReader.NodeType != XmlNodeType.EndElement)
                                     {
-                                        oDDB.Items.Add(new DropDownItem(oBufferElement.GetAttribute("display"), oBufferElement.GetAttribute("val")));
-                                        if (oBufferElement.GetAttribute("default") == "True")
+                                        oDDB.Items.Add(new DropDownItem(oReader.GetAttribute("display"), oReader.GetAttribute("val")));
+                                        if (oReader.GetAttribute("default") == "True")
                                         {
-                                            oDDB.DefaultValue = oBufferElement.GetAttribute("val");
+                                            oDDB.DefaultValue = oReader.GetAttribute("val");
                                         }
-                                        oBufferElement.Read();
+                                        oReader.Read();
                                     }
                                 }
                             }
@@ -263,8 +263,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                                     {
                                         this.SaveStateValue(StockAreaSetupApplet.m_CostingMethod_Load, false);
 
-                                        string message = "";
-                                        message = " was successfully created. To create another Stock Area, press the New Stock Area button.";
+                                        string message = " was successfully created. To create another Stock Area, press the New Stock Area button.";
 
                                         AddCurrentPage("PostAddStockArea.aspx");
                                         result = GetNextPage(message);
@@ -426,17 +425,17 @@ namespace Welririx.Inventory.StockAreaSetupApplet
         {
             Result result = Result.Success;
             IDictionaryEnumerator eEnum = VContext.ControlValues.GetEnumerator();
-            ArrayList alCV = new ArrayList();
+            ArrayList alControlNames = new ArrayList();
 
             while (eEnum.MoveNext())
             {
                 if (eEnum.Key.ToString().IndexOf("eb", StringComparison.OrdinalIgnoreCase) != -1) //match a parial string in a string
                 {
-                    alCV.Add(eEnum.Key.ToString());
+                    alControlNames.Add(eEnum.Key.ToString());
                 }
             }
 
-            foreach (object oCtrl in alCV)
+            foreach (object oCtrl in alControlNames)
             {
                 result = SetControlValue(oCtrl.ToString(), "");
             }
@@ -649,13 +648,13 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                 {
                     try
                     {
-                        foreach (GridState.GridRow oCell in gdSelAudit.SelectedRows)
+                        foreach (GridState.GridRow oRow in gdSelAudit.SelectedRows)
                         {
-                            string sAuditCode = oCell.Cells["AuditDefinition.AuditCode"].Value.ToString();
+                            string sAuditCode = oRow.Cells["AuditDefinition.AuditCode"].Value.ToString();
 
                             result = base.SetControlValue("ebCode", sAuditCode);
 
-                            int nAuditDefKey = int.Parse(oCell.Cells["AuditDefinition.AuditDefinitionKey"].Value.ToString());
+                            int nAuditDefKey = int.Parse(oRow.Cells["AuditDefinition.AuditDefinitionKey"].Value.ToString());
 
                             IStockInformation oStkInfo = (IStockInformation)CompList.GetByID(StockAreaSetupApplet.m_STOCKINFORMATION);
                             if (oStkInfo != null)
@@ -1207,17 +1206,17 @@ namespace Welririx.Inventory.StockAreaSetupApplet
             IStockInformation oStkInformation = null;
           
             GridState oGrid = (GridState)GetControlValue("gdPartStockInformation");
-            ComponentCollection oStkLoc = (ComponentCollection)GetComponentProperty(oGrid.Bind);
+            ComponentCollection oStkInfos = (ComponentCollection)GetComponentProperty(oGrid.Bind);
 
             string sDeletedKey = "";
             foreach (object sKey in oGrid.DeletedKeys)
             {
                 sDeletedKey = sKey.ToString();
-                foreach (IStockInformation oStockInfo in oStkLoc)
+                foreach (IStockInformation oStockInfo in oStkInfos)
                 {
                     if (oStockInfo.Part.PartNumber == sDeletedKey)
                     {
-                        result = oStkLoc.Remove(oStockInfo);
+                        result = oStkInfos.Remove(oStockInfo);
                         oStkInformation = oStockInfo;
                         break;
                     }
@@ -1302,7 +1301,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
             return result;
         }
 
-        private Result DoStockInformationDelete(string nSelectedKey)
+        private Result DoStockInformationDelete(string sSelectedKey)
         {
             Result result = Result.Success;
             IStockArea oStockArea = (IStockArea)CompList.GetByID(StockAreaSetupApplet.m_STOCKAREA);
@@ -1312,7 +1311,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
                 oStockLocations.BeginTransaction();
                 foreach (IStockLocation oStockLocation in oStockLocations)
                 {
-                    if (oStockLocation.LocationName == nSelectedKey)
+                    if (oStockLocation.LocationName == sSelectedKey)
                     {
                         IStockInformation oStkInf = (IStockInformation)oStockLocation.LocationStockInformation[0];
                         result += ((IStockLocationCollection)oStockLocations).DeleteAStockInformation(oStockLocation, oStkInf, false, true);
@@ -1396,11 +1395,11 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
             if (val != null && val.Length > 0 && val[0] is GridState)
             {
-                GridState gScriptKey = val[0] as GridState;
-                if (gScriptKey != null && gScriptKey.SelectedKey != null)
+                GridState gdSelFormula = val[0] as GridState;
+                if (gdSelFormula != null && gdSelFormula.SelectedKey != null)
                 {
-                    int formulaKey = int.Parse(gScriptKey.SelectedKey.ToString());
-                    object oName = gScriptKey.SelectedRows[0].Cells.GetByInternalColumnID("FormulaName").Value;
+                    int formulaKey = int.Parse(gdSelFormula.SelectedKey.ToString());
+                    object oName = gdSelFormula.SelectedRows[0].Cells.GetByInternalColumnID("FormulaName").Value;
 
                     if (sKey != null && formulaKey > 1)
                     {
