@@ -172,10 +172,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 					if (result.IsSuccess)
 					{
-						if (result.IsSuccess)
-						{
-							result = result + InitView();
-						}
+						result = result + InitView();
 					}
 					else
 					{
@@ -311,10 +308,10 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 				if(VContext.Page.ViewPage == "StockInformation.aspx" 
 					|| VContext.Page.ViewPage == "LocationStockInformation.aspx")
 				{
-					IStockInformation SI1 =(IStockInformation) CompList.GetByID(m_STOCKINFORMATION);
-					if(SI1 != null)
+					IStockInformation stockInformation =(IStockInformation) CompList.GetByID(m_STOCKINFORMATION);
+					if(stockInformation != null)
 					{
-						bool isPrimaryLocation = SI1.PrimaryLocation;
+						bool isPrimaryLocation = stockInformation.PrimaryLocation;
 						if(isPrimaryLocation)
 						{
 							CheckBox cbPrimaryLocation = (CheckBox)GetByID("cbPrimaryLocation");
@@ -322,13 +319,13 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 							cbPrimaryLocation.Enabled = false;
 						}
 						EditBox ebOnHand = (EditBox)GetByID("ebOnHand");
-						ebOnHand.Value = SI1.QuantityOnHand;
+						ebOnHand.Value = stockInformation.QuantityOnHand;
 						EditBox ebAvailable = (EditBox)GetByID("ebAvailable");
-						ebAvailable.Value = SI1.QuantityAvailable;
+						ebAvailable.Value = stockInformation.QuantityAvailable;
 						EditBox ebReserved = (EditBox)GetByID("ebReserved");
-						ebReserved.Value = SI1.QuantityReserved;
+						ebReserved.Value = stockInformation.QuantityReserved;
 
-						if (SI1.StockInformationKey > 1)
+						if (stockInformation.StockInformationKey > 1)
 						{
 							EditBox ebPartNumber = (EditBox)GetByID("ebPartNumber");
 							if (ebPartNumber != null)
@@ -341,7 +338,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 								}
 							}
 
-							if (SI1.Part.IsTrackedByLotNumber || SI1.Part.IsSerialized)
+							if (stockInformation.Part.IsTrackedByLotNumber || stockInformation.Part.IsSerialized)
 							{
 								this.SetControlAttributeContaining("lblSerialPart", "IsVisible", true) ;
 							}
@@ -353,14 +350,12 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 				if (VContext.Page.ViewPage != "StockAreaViewer.aspx" 
 					&& VContext.Page.ViewPage != "StockInformationDeleteConfirm.aspx")
 				{
-					bool hasAccess = (bool)GetStateValue(m_CostingMethod_Load);
-					if (hasAccess)
+					bool loadCostingMethod = (bool)GetStateValue(m_CostingMethod_Load);
+					if (loadCostingMethod)
 					{
 						if (m_DROPDOWNSOURCE == null)
 						{
-							DropdownSource cmDropDownSource = new DropdownSource();
-							cmDropDownSource.FileName = ServerApplication.Path + "\\CostingMethod.config";
-							m_DROPDOWNSOURCE = cmDropDownSource;
+							m_DROPDOWNSOURCE = new DropdownSource { FileName = ServerApplication.Path + "\\CostingMethod.config" };
 						}
 						if (m_DROPDOWNSOURCE != null)
 						{
@@ -488,7 +483,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		/// <returns>Bool</returns>
 		private bool CheckStockAreaAdmin()
 		{
-			bool checkSAA = false;
+			bool isAdminValid = false;
 
 			Result result = Result.Success;
 			IStockArea stockArea =(IStockArea) CompList.GetByID(m_STOCKAREA);
@@ -497,7 +492,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			{
 				if (stockArea.StockAreaAdministrator.EmployeeID.Trim().Length > 0)
 				{
-					checkSAA = true;
+					isAdminValid = true;
 				}
 				else
 				{
@@ -512,23 +507,23 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 						{
 							foreach (DataRow dr in recordSet.Tables[0].Rows)
 							{
-								int whatCount = int.Parse(dr["RECORDCOUNT"].ToString());
-								if (whatCount > 0)
+								int recordCount = int.Parse(dr["RECORDCOUNT"].ToString());
+								if (recordCount > 0)
 								{
-									checkSAA = false;
+									isAdminValid = false;
 									string administrator = "AdminRequired";
 									SetValidationMessage(GetDecoratedName("ebAdministrator"), LoadLocalString(administrator, administrator));
 								}
 								else
 								{
-									checkSAA = true;
+									isAdminValid = true;
 								}
 							}
 						}
 					}				
 				}
 			}
-			return checkSAA;
+			return isAdminValid;
 		}
 
 		/// <summary>
@@ -1009,29 +1004,27 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		/// <summary>
 		/// Calculates the StockTotal for StockInformation Quantity fields. Checks if StockInformation can be deleted.
 		/// </summary>
-		/// <param name="atom">IComponent</param>
+		/// <param name="component">IComponent</param>
 		/// <returns></returns>
-		public double GetStockTotal(IComponent atom)
+		public double GetStockTotal(IComponent component)
 		{
 			double amount = 0;
-			if (atom is IStockLocation)
+			if (component is IStockLocation)
 			{
-				foreach(IStockInformation _stock in ((IStockLocation)atom).LocationStockInformation)
+				foreach(IStockInformation stock in ((IStockLocation)component).LocationStockInformation)
 				{
-					foreach(ILotTransaction _lot in _stock.LotStockInformation)
+					foreach(ILotTransaction lot in stock.LotStockInformation)
 					{
-						double value = _lot.Quantity;
-						amount = amount + value;
+						amount = amount + lot.Quantity;
 					}
 				}
 			}
 				
-			else if (atom is IStockInformation)
+			else if (component is IStockInformation)
 			{
-				foreach(ILotTransaction _lot in ((IStockInformation)atom).LotStockInformation)
+				foreach(ILotTransaction lot in ((IStockInformation)component).LotStockInformation)
 				{
-					double value = _lot.Quantity;
-					amount = amount + value;
+					amount = amount + lot.Quantity;
 				}
 			}
 			return amount;
@@ -1115,8 +1108,8 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			int keyStockArea = (int)GetStateValue("StockAreaKey");
 			if (HaveStockAreaAccRight(keyStockArea))
 			{
-				string nGridGroupName = GetDecoratedName("gdStockLocation");
-				GridState gridLocations= (GridState)GetControlValue(nGridGroupName);
+				string gridName = GetDecoratedName("gdStockLocation");
+				GridState gridLocations= (GridState)GetControlValue(gridName);
 				int nkey = Converter.CastToInt(gridLocations.DeletedKeys[0]);
 
 				IStockLocation stockLocation =(IStockLocation) NewComponent("Welririx.Inventory.StockLocation");
@@ -1184,8 +1177,8 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			int keyStockArea = (int)GetStateValue("StockAreaKey");
 			if (HaveStockAreaAccRight(keyStockArea))
 			{
-				string nGridGroupName = GetDecoratedName("gdPartStockInformation");
-				GridState gridStockInformation= (GridState)GetControlValue(nGridGroupName);
+				string gridName = GetDecoratedName("gdPartStockInformation");
+				GridState gridStockInformation= (GridState)GetControlValue(gridName);
 
 				ComponentCollection stockInformationCollection = (ComponentCollection)
 					GetComponentProperty(gridStockInformation.Bind);
@@ -1224,7 +1217,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		{
 			Result result = Result.Success;
 
-			string locationName  =((object)GetControlValue("ebLocationName")).ToString();
+			string locationName  = GetControlValue("ebLocationName").ToString();
 
 			IStockArea stockArea =(IStockArea) CompList.GetByID(m_STOCKAREA);
 			if (stockArea != null)
@@ -1276,8 +1269,8 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			int keyStockArea = (int)GetStateValue("StockAreaKey");
 			if (HaveStockAreaAccRight(keyStockArea))
 			{
-				string nGridGroupName = GetDecoratedName("gdPartStockInformation");
-				GridState gridPartStockInfo= (GridState)GetControlValue(nGridGroupName);
+				string gridName = GetDecoratedName("gdPartStockInformation");
+				GridState gridPartStockInfo= (GridState)GetControlValue(gridName);
 
 				ComponentCollection stockInformationCollection = (ComponentCollection)
 					GetComponentProperty(gridPartStockInfo.Bind);
@@ -1412,11 +1405,11 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			Result result = Result.Success;
             try
             {
-                string nSelectedKey = ((object)GetStateValue("DeletedKey")).ToString();
+                string selectedKey = GetStateValue("DeletedKey").ToString();
 
-                if (nSelectedKey != "")
+                if (selectedKey != "")
                 {
-                    result = result + DoStockInformationDelete(nSelectedKey);		
+                    result = result + DoStockInformationDelete(selectedKey);		
 
                     if (result.IsSuccess)
                     {
@@ -1443,7 +1436,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			return result;
 		}
 
-		private Result DoStockInformationDelete(string nSelectedKey)
+		private Result DoStockInformationDelete(string selectedKey)
 		{
 			Result result = Result.Success;
 
@@ -1456,7 +1449,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 				{
 					foreach (IStockLocation stockLocation in stockLocations)
 					{
-						if (stockLocation.LocationName == nSelectedKey)
+						if (stockLocation.LocationName == selectedKey)
 						{
 							IStockInformation stockInformation = (IStockInformation)(stockLocation.LocationStockInformation[0]);
 
@@ -1596,7 +1589,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
             return result;
         }
 
-		#endregion event
+		#endregion UI Methods
 
 		#region Child Applets
 
@@ -1607,33 +1600,33 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		public Result OnChangeMultipleParts()
 		{
 			Result result = Result.Success;
-			string InfoGroupName = GetDecoratedName("CBAreMultiplesPerLocationAllowed");
-			bool AreMultiplesPerLocationAllowed  = (bool)(GetControlValue(InfoGroupName));
-			SaveStateValue("MultipleParts", AreMultiplesPerLocationAllowed);
+			string checkBoxName = GetDecoratedName("CBAreMultiplesPerLocationAllowed");
+			bool multiplesAllowed  = (bool)(GetControlValue(checkBoxName));
+			SaveStateValue("MultipleParts", multiplesAllowed);
 
 			string locGroupName = GetDecoratedName("gdStockLocation");
 			GridState locGrid = (GridState)GetControlValue(locGroupName);
-			if (!AreMultiplesPerLocationAllowed)
+			if (!multiplesAllowed)
 			{
 				IStockArea stockArea =(IStockArea) CompList.GetByID(m_STOCKAREA);
-				IStockLocationCollection stockLocation = 
+				IStockLocationCollection stockLocations = 
 					(IStockLocationCollection)NewComponent("Welririx.Inventory.StockLocationCollection");
 
-				if (stockLocation != null && stockArea != null)
+				if (stockLocations != null && stockArea != null)
 				{
-					stockLocation.StockArea = stockArea.StockAreaKey;
-					result = stockLocation.Load();
+					stockLocations.StockArea = stockArea.StockAreaKey;
+					result = stockLocations.Load();
 
-					foreach (IStockLocation _stockLocation in stockLocation)
+					foreach (IStockLocation stockLocation in stockLocations)
 					{
-						if (_stockLocation.LocationStockInformation.Count > 1)
+						if (stockLocation.LocationStockInformation.Count > 1)
 						{
 							string message = "MultiPartValidation";
 							result = result + LoadLocalString(ref message, "MultiPartValidation");
 
                             result = result + OpenMessageBox(message);
 
-							result = SetControlValue(InfoGroupName, true);
+							result = SetControlValue(checkBoxName, true);
 							SaveStateValue("MultipleParts", true);
 							break;
 						}
@@ -1649,24 +1642,24 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		public Result OnChangeLocReqd()
 		{
 			Result result = Result.Success;
-			string InfoGroupName = GetDecoratedName("CBLocationsRequired");
-			bool locationsRequired  = (bool)(GetControlValue(InfoGroupName));
+			string checkBoxName = GetDecoratedName("CBLocationsRequired");
+			bool locationsRequired  = (bool)(GetControlValue(checkBoxName));
 			SaveStateValue("LocationsRequired", locationsRequired);
 
 
-			string dtypeGroupName = GetDecoratedName("gdPartStockInformation");
-			GridState dtypeGrid = (GridState)GetControlValue(dtypeGroupName);
+			string partsGridName = GetDecoratedName("gdPartStockInformation");
+			GridState partsGrid = (GridState)GetControlValue(partsGridName);
 			
 			if (locationsRequired)
 			{
 				ComponentCollection stockInformationCollection = (ComponentCollection)
-					GetComponentProperty(dtypeGrid.Bind);
+					GetComponentProperty(partsGrid.Bind);
 				if (stockInformationCollection.Count > 0)
 				{
 					string message = "LocReqdValidation";
 					result = result + LoadLocalString(ref message, "LocReqdValidation");
 					result =  result + OpenMessageBox(message);
-					result = result + SetControlValue(InfoGroupName, false);
+					result = result + SetControlValue(checkBoxName, false);
 					SaveStateValue("LocationsRequired", false);
 				}
 			}
@@ -1685,11 +1678,11 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			int keyStockArea = (int)GetStateValue("StockAreaKey");
 			if (HaveStockAreaAccRight(keyStockArea))
 			{
-				string dtypeGroupName = GetDecoratedName("gdPartStockInformation");
-				GridState dtypeGrid = (GridState)GetControlValue(dtypeGroupName);
+				string partsGridName = GetDecoratedName("gdPartStockInformation");
+				GridState partsGrid = (GridState)GetControlValue(partsGridName);
 
 				if((bool)GetStateValue("LocationsRequired")
-					&& (dtypeGrid.Bind == "StockArea.StockAreaStockInformation"))
+					&& (partsGrid.Bind == "StockArea.StockAreaStockInformation"))
 				{
 					string message = "CheckLocNotReqd";
 					result = result + LoadLocalString(ref message, "CheckLocNotReqd");
@@ -1712,7 +1705,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 						this.SaveStateValue(m_PartStockInformation_Add, true);
 						this.SaveStateValue(m_CostingMethod_Load, true);
-						if(dtypeGrid.Bind == "StockArea.StockAreaStockInformation")
+						if(partsGrid.Bind == "StockArea.StockAreaStockInformation")
 						{
 							this.SaveStateValue(m_AddPartWithoutLoc, true);
 						}
@@ -1745,7 +1738,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		/// <returns>Result</returns>
 		public Result OpenPartPopup()
 		{
-			string selectedPart = ((object)GetControlValueContaining(VContext.SourceID)).ToString();
+			string selectedPart = GetControlValueContaining(VContext.SourceID).ToString();
             return this.CallChildApplet("Welririx.Inventory.Setup.PartPopupApplet", 
                 new EventDelegate(PartPopupClosed), selectedPart);
 		}
@@ -1796,10 +1789,10 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 						foreach (GridState.GridRow row in gridState.SelectedRows)
 						{
-							string auditCode = ((object)row.Cells["AuditDefinition.AuditCode"].Value).ToString();
+							string auditCode = row.Cells["AuditDefinition.AuditCode"].Value.ToString();
 							searchResult += SetControlValue("ebCode", auditCode);
 
-							int key = int.Parse(((object)row.Cells["AuditDefinition.AuditDefinitionKey"].Value).ToString());
+							int key = int.Parse(row.Cells["AuditDefinition.AuditDefinitionKey"].Value.ToString());
 							IStockInformation stockInformation =(IStockInformation) CompList.GetByID(m_STOCKINFORMATION);
 							if(stockInformation != null)
 							{
@@ -1899,7 +1892,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		{
 			Result result = Result.Success;
 
-			string supplyArea  =((object)GetControlValueContaining(VContext.SourceID)).ToString();
+			string supplyArea  = GetControlValueContaining(VContext.SourceID).ToString();
 
 			if (supplyArea != null && supplyArea.Trim().Length > 0)
 			{
@@ -1928,7 +1921,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			if(stockInformation != null && stockArea != null )
 			{
 				int nPartKey = 1;
-				string strPartNumber  =((object)GetControlValue("ebPartNumber")).ToString();
+				string strPartNumber  = GetControlValue("ebPartNumber").ToString();
 
 				if (strPartNumber.Trim().Length > 0)
 				{
@@ -1968,23 +1961,23 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 							result += stockInformationCollection.Load(operativesCollection);
 							if (result.IsSuccess  && stockInformationCollection.Count > 0)
 							{
-								IStockInformation temp = (IStockInformation)(stockInformationCollection[0]);
-								if (temp != null)
+								IStockInformation existingStockInformation = (IStockInformation)(stockInformationCollection[0]);
+								if (existingStockInformation != null)
 								{
-									stockInformation.CanBeOrdered = temp.CanBeOrdered;
-									stockInformation.AutoRequisitioned = temp.AutoRequisitioned;
-									stockInformation.BidPeriod = temp.BidPeriod;
-									stockInformation.PurchaseOrderLeadTime = temp.PurchaseOrderLeadTime;
-									stockInformation.ReorderLevelConfidenceFactor = temp.ReorderLevelConfidenceFactor;
-									stockInformation.ReorderLevel = temp.ReorderLevel;
-									stockInformation.ReorderQuantity = temp.ReorderQuantity;
-									stockInformation.MaximumQuantityOnHand = temp.MaximumQuantityOnHand;
-									stockInformation.CarryCost = temp.CarryCost;
-									stockInformation.EstimatedYearlyUsage = temp.EstimatedYearlyUsage;
-									stockInformation.SeasonalDemandExtraLevel = temp.SeasonalDemandExtraLevel;
-									stockInformation.SeasonalDemandExtraQty = temp.SeasonalDemandExtraQty;
-									stockInformation.SeasonalDemandFrom = temp.SeasonalDemandFrom;
-									stockInformation.SeasonalDemandTo = temp.SeasonalDemandTo;
+									stockInformation.CanBeOrdered = existingStockInformation.CanBeOrdered;
+									stockInformation.AutoRequisitioned = existingStockInformation.AutoRequisitioned;
+									stockInformation.BidPeriod = existingStockInformation.BidPeriod;
+									stockInformation.PurchaseOrderLeadTime = existingStockInformation.PurchaseOrderLeadTime;
+									stockInformation.ReorderLevelConfidenceFactor = existingStockInformation.ReorderLevelConfidenceFactor;
+									stockInformation.ReorderLevel = existingStockInformation.ReorderLevel;
+									stockInformation.ReorderQuantity = existingStockInformation.ReorderQuantity;
+									stockInformation.MaximumQuantityOnHand = existingStockInformation.MaximumQuantityOnHand;
+									stockInformation.CarryCost = existingStockInformation.CarryCost;
+									stockInformation.EstimatedYearlyUsage = existingStockInformation.EstimatedYearlyUsage;
+									stockInformation.SeasonalDemandExtraLevel = existingStockInformation.SeasonalDemandExtraLevel;
+									stockInformation.SeasonalDemandExtraQty = existingStockInformation.SeasonalDemandExtraQty;
+									stockInformation.SeasonalDemandFrom = existingStockInformation.SeasonalDemandFrom;
+									stockInformation.SeasonalDemandTo = existingStockInformation.SeasonalDemandTo;
 								}
 							}
 						}
@@ -2021,7 +2014,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 		public Result OnStockAreaPopup()
 		{
 			Result result = Result.Success;
-			string selectedSearchStockArea  = ((object)GetControlValueContaining(VContext.SourceID)).ToString();
+			string selectedSearchStockArea  = GetControlValueContaining(VContext.SourceID).ToString();
 			result = result + this.CallChildApplet("Welririx.Inventory.Setup.StockAreaPopupApplet", 
                 new EventDelegate(OnStockAreaPopupClosed), true, selectedSearchStockArea);
 			return result;
@@ -2052,8 +2045,8 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			Result result = Result.Success;
 
 			int keyStockArea = (int)this.GetStateValue("StockAreaKey");
-			bool hasAccesRight = this.HaveStockAreaAccRight(keyStockArea);
-			result += this.Page.AddCommand(new CmdSetInternalButtonVisible("btnEdit", hasAccesRight));
+			bool hasAccessRight = this.HaveStockAreaAccRight(keyStockArea);
+			result += this.Page.AddCommand(new CmdSetInternalButtonVisible("btnEdit", hasAccessRight));
 
 			return result;
 		}
@@ -2106,7 +2099,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 			IStockArea stockArea =(IStockArea) CompList.GetByID(m_STOCKAREA);
 			if(stockArea != null)
 			{
-				DBOperativeCollection SIoperativesCollection = new DBOperativeCollection();
+				DBOperativeCollection operativesCollection = new DBOperativeCollection();
 
 				IStockLocation stockLocation = (IStockLocation)NewComponent("Welririx.Inventory.StockLocation");
 				if (stockLocation != null)
@@ -2117,14 +2110,14 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 					stockLocation.LoadByID();
 					noLocCode = stockLocation.StockLocationKey;
 				}
-				SIoperativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockAreaKey", 
+				operativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockAreaKey", 
 					ComparisonOperator.Equal, stockArea.StockAreaKey));
-				SIoperativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", 
+				operativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", 
 					ComparisonOperator.Equal, 0));
-				SIoperativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockLocation.StockLocationKey", 
+				operativesCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockLocation.StockLocationKey", 
 					ComparisonOperator.Equal, noLocCode));
 
-				result = result + stockArea.StockAreaStockInformation.Load(SIoperativesCollection);
+				result = result + stockArea.StockAreaStockInformation.Load(operativesCollection);
 	
 
 			}
@@ -2141,9 +2134,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 			if (m_DROPDOWNSOURCE == null)
 			{
-				DropdownSource cmDropDownSource = new DropdownSource();
-				cmDropDownSource.FileName = ServerApplication.Path + "\\CostingMethod.config";
-				m_DROPDOWNSOURCE = cmDropDownSource;
+				m_DROPDOWNSOURCE = new DropdownSource { FileName = ServerApplication.Path + "\\CostingMethod.config" };
 			}
 			if (m_DROPDOWNSOURCE != null)
 			{
@@ -2238,9 +2229,9 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 								grid.AddData(dataSet.Tables[0]);
 								grid.Refresh(true);
 							}
-							string dtypeGroupName = GetDecoratedName("gdPartStockInformation");
-							GridState locGrid = (GridState)GetControlValue(dtypeGroupName);
-							locGrid.Refresh(true);
+							string partsGridName = GetDecoratedName("gdPartStockInformation");
+							GridState partsGrid = (GridState)GetControlValue(partsGridName);
+							partsGrid.Refresh(true);
 						}
 					}
 				}
@@ -2255,7 +2246,7 @@ namespace Welririx.Inventory.StockAreaSetupApplet
 
 		}
 
-		#endregion UI Methods
+		#endregion Child Applets
 
 		#region Overridden private methods
 
